@@ -19,7 +19,7 @@ namespace PeltaTix
             Nano
         };
 
-        public static string FormatAmplitude(decimal value, Exponent exponent, OutputModeEnum unit, string format, string zeroAmplitude="")
+        public static string FormatAmplitude(decimal value, Exponent exponent, OutputModeEnum unit, string format = "0.##", string zeroAmplitude="")
         {
             // Indexed by Exponent, so this order must follow that enum: None, Milli, Micro, Nano.
             string[] exponents = { "", "m", "μ", "n" };
