@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
-using Branelor.ToolsSrc;
+using Branelor.UsbUpdateNetDll;
 using Newtonsoft.Json;
 using BrightIdeasSoftware;
 
@@ -329,7 +329,7 @@ namespace PeltaTix
                 {
                     currentBatchFileName = openFileDialog.FileName;
 
-                    var iniFileHandler = new IniFileHandler(openFileDialog.FileName, false);
+                    var iniFileHandler = new IniFileHandler(openFileDialog.FileName);
                     var sectionName = "Filenames";
 
                     if (iniFileHandler.HasSection(sectionName))
@@ -340,12 +340,12 @@ namespace PeltaTix
                         // 3 with no gaps. If the section is missing, the current list is kept.
                         int lineNumber = 0;
 
-                        foreach (var entry in iniFileHandler[sectionName])
+                        foreach (var key in iniFileHandler.KeyNames(sectionName))
                         {
-                            if (!string.IsNullOrEmpty(entry.Value.Value))
+                            if (!string.IsNullOrEmpty(iniFileHandler[sectionName][key]))
                             {
                                 var item = new BatchFileItem();
-                                UpdateEntry(item, ++lineNumber, entry.Value.Value);
+                                UpdateEntry(item, ++lineNumber, iniFileHandler[sectionName][key]);
                                 olvBatchModeFiles.AddObject(item);
                             }
                         }
@@ -467,7 +467,7 @@ namespace PeltaTix
 
             if (saveFileDialog.ShowDialog() == DialogResult.OK)
             {
-                var iniFileHandler = new IniFileHandler(false);
+                var iniFileHandler = new IniFileHandler();
                 var sectionName = "Filenames";
                 iniFileHandler.AddSection(sectionName);
 
@@ -477,7 +477,7 @@ namespace PeltaTix
                     {
                         // Keys follow the row number, e.g. "File1", "File2". The empty last row
                         // has no filename and is not written.
-                        iniFileHandler[sectionName].SetString("File" + batchItem.LineNumber, batchItem.Filename);
+                        iniFileHandler[sectionName]["File" + batchItem.LineNumber] = batchItem.Filename;
                     }
                 }
 

@@ -1,7 +1,7 @@
 using System.IO;
 
 using BrightIdeasSoftware;
-using Branelor.ToolsSrc;
+using Branelor.UsbUpdateNetDll;
 using Branelor.Usb;
 
 namespace PeltaTix
@@ -500,7 +500,7 @@ namespace PeltaTix
             {
                 // Remembered so that Save offers the last loaded list as its default name.
                 currentMf2Name = openFileDialog.FileName;
-                var iniFileHandler = new IniFileHandler(openFileDialog.FileName, false);
+                var iniFileHandler = new IniFileHandler(openFileDialog.FileName);
                 const string section = "Filenames";
 
                 // A file without the Filenames section leaves every entry unchanged. A missing key
@@ -517,7 +517,7 @@ namespace PeltaTix
                                 // when loaded in extended mode, and the remaining rows get an
                                 // empty name.
                                 var key = "File" + trigger.ToString("D3");
-                                tbMultiFileFile[trigger].Text = iniFileHandler[section].GetString(key, string.Empty);
+                                tbMultiFileFile[trigger].Text = iniFileHandler.GetString(section, key, string.Empty);
                             }
                             break;
 
@@ -525,7 +525,7 @@ namespace PeltaTix
                             for (var pattern = 0; pattern < 256; pattern++)
                             {
                                 var key = "File" + pattern.ToString("D3");
-                                emfRows[pattern].Filename = iniFileHandler[section].GetString(key, string.Empty);
+                                emfRows[pattern].Filename = iniFileHandler.GetString(section, key, string.Empty);
                             }
                             // The rows were changed in place, so the list has to be rebuilt before
                             // the new names appear.
@@ -551,7 +551,7 @@ namespace PeltaTix
             {
                 // The handler is built from scratch, so the written file holds only the Filenames
                 // section for the current mode.
-                var iniFileHandler = new IniFileHandler(false);
+                var iniFileHandler = new IniFileHandler();
                 const string section = "Filenames";
                 iniFileHandler.AddSection(section);
 
@@ -561,7 +561,7 @@ namespace PeltaTix
                         for (var trigger = 0; trigger < 8; trigger++)
                         {
                             var key = "File" + trigger.ToString("D3");
-                            iniFileHandler[section].SetString(key, tbMultiFileFile[trigger].Text);
+                            iniFileHandler[section][key] = tbMultiFileFile[trigger].Text;
                         }
                         break;
 
@@ -569,7 +569,7 @@ namespace PeltaTix
                         for (var pattern = 0; pattern < 256; pattern++)
                         {
                             var key = "File" + pattern.ToString("D3");
-                            iniFileHandler[section].SetString(key, emfRows[pattern].Filename);
+                            iniFileHandler[section][key] = emfRows[pattern].Filename;
                         }
                         break;
                 }

@@ -90,6 +90,7 @@ namespace Branelor.UsbUpdateNetDll
         // Construction
         public IniFileHandler() // Empty instance
         {
+            InitializeIniFileHandler(false);
             currentFileName = string.Empty;
             IsSectionNameCaseSensitive = false;
             WriteWithBlanks = false;
