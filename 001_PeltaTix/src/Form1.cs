@@ -366,7 +366,7 @@ namespace PeltaTix
                 case Stg200xTriggerStatusEnumNet.trigger_one_shot_busy:
                     batchModeDialog.TriggerStarted();
                     break;
-                case Stg200xTriggerStatusEnumNet.trigger_continuous_busy:
+                case Stg200xTriggerStatusEnumNet.trigger_ready:
                     batchModeDialog.TriggerFinished();
                     break;
             }
