@@ -1,0 +1,168 @@
+using System.Reflection;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PeltaTix.Tests
+{
+    /// <summary>
+    /// Test plumbing: a settings folder of the tests' own, private members reached by name, and
+    /// modal dialogs answered from a timer that runs inside their message loop.
+    /// </summary>
+    internal static class TestSupport
+    {
+        public static readonly string Home = Path.Combine(Path.GetTempPath(), "peltatix-tests-" + Guid.NewGuid().ToString("N"));
+
+        static TestSupport()
+        {
+            // UserSettings takes its folder once, from LocalApplicationData; under Mono that
+            // follows XDG_DATA_HOME.
+            Directory.CreateDirectory(Home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
+            Environment.SetEnvironmentVariable("HOME", Home);
+        }
+
+        public static string SettingsFile => Path.Combine(Home, "PeltaTix", "PeltaTix.json");
+
+        public static string FirmwareFolder => Path.Combine(AppContext.BaseDirectory, "Firmware");
+
+        /// <summary>
+        /// Opens the main window as Program does, from no settings file (or the one the test
+        /// wrote) and simulated devices in their starting state.
+        /// </summary>
+        public static Form1 StartForm1(bool keepSettings = false)
+        {
+            if (!keepSettings && File.Exists(SettingsFile))
+                File.Delete(SettingsFile);
+            if (!keepSettings)
+                Branelor.Usb.SimulatedDevice.Reset();
+            var form = new Form1();
+            form.FirmwarePath = FirmwareFolder;
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        /// <summary>
+        /// Selects the simulated STG by name and clicks Connect.
+        /// </summary>
+        public static void Connect(Form1 form, string deviceName)
+        {
+            var devices = Get<ComboBox>(form, "cbDeviceList");
+            devices.SelectedItem = devices.Items.Cast<Branelor.Usb.CBranelorUsbListEntryNet>().First(e => e.DeviceName == deviceName);
+            Get<Button>(form, "btnConnect").PerformClick();
+            Application.DoEvents();
+        }
+
+        public static void Click(object form, string name)
+        {
+            var item = Get<object>(form, name);
+            if (item is ToolStripItem menuItem)
+                menuItem.PerformClick();
+            else
+                ((Button)item).PerformClick();
+            Application.DoEvents();
+        }
+
+        public static string TempFile(string name)
+        {
+            var folder = Path.Combine(Home, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, name);
+        }
+
+        private static MemberInfo Find(Type type, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            for (; type != null; type = type.BaseType)
+            {
+                var member = (MemberInfo)type.GetField(name, flags) ?? type.GetProperty(name, flags);
+                if (member != null)
+                    return member;
+            }
+            throw new MissingMemberException(name);
+        }
+
+        public static T Get<T>(object target, string name)
+        {
+            var member = Find(target.GetType(), name);
+            return (T)(member is FieldInfo field ? field.GetValue(target) : ((PropertyInfo)member).GetValue(target));
+        }
+
+        public static void Set(object target, string name, object value)
+        {
+            var member = Find(target.GetType(), name);
+            if (member is FieldInfo field)
+                field.SetValue(target, value);
+            else
+                ((PropertyInfo)member).SetValue(target, value);
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            try
+            {
+                return method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException!;
+            }
+        }
+
+        /// <summary>
+        /// Answers the next visible form that matches, as soon as it shows.
+        /// </summary>
+        public static void Answer<TForm>(Action<TForm> answer, Func<TForm, bool> match = null) where TForm : Form
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                var form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                if (form == null)
+                    return;
+                timer.Stop();
+                timer.Dispose();
+                answer(form);
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Answers the next message box with the result, handing its text to the test.
+        /// </summary>
+        public static void AnswerMessageBox(DialogResult result, Action<string> text = null)
+        {
+            Answer<Form>(form =>
+            {
+                text?.Invoke(string.Join("\n", Texts(form)));
+                form.DialogResult = result;
+            }, form => form.GetType().Name.Contains("MessageBox"));
+        }
+
+        public static IEnumerable<string> Texts(Control control)
+        {
+            yield return control.Text;
+            foreach (Control child in control.Controls)
+                foreach (var text in Texts(child))
+                    yield return text;
+        }
+
+        /// <summary>
+        /// Lets the message loop run until the condition holds or the time is up.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+        {
+            var end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+    }
+}
