@@ -13,7 +13,7 @@ using Branelor.Usb;
 //********************* Start of namespace JalroVo ********************************
 namespace Branelor.UsbUpdateNetDll
 {
-    public class FirmwareEntry
+    public class FirmwareCodeEntry
     {
         public string destinationname;
         public string nice_destinationname;
@@ -35,7 +35,7 @@ namespace Branelor.UsbUpdateNetDll
         public Boolean show = true;
     }
 
-    public class FirmwareListDictionary : Dictionary<string, FirmwareEntry>
+    public class FirmwareCodeListDictionary : Dictionary<CFirmwareDestinationNet, FirmwareCodeEntry>
     {
         /// <summary>
         /// Recomputed on every read by walking all entries; counts only entries whose show flag is

@@ -400,8 +400,8 @@ namespace Branelor.UsbUpdateNetDll
 						ob.AdditionalText = CheckFirmwareUpdateNeeded(device, ob.IdType.ID, out markcolor);
 					}, false);
 					Application.DoEvents();
-					lbHeadstages.Items.Add(ob);
 					ListColors.Add(markcolor);
+					lbHeadstages.Items.Add(ob);
 				}
 				// A string placeholder row, which the click and selection handlers recognise by
 				// type.
@@ -420,6 +420,7 @@ namespace Branelor.UsbUpdateNetDll
 			else
 			{
 				lbHeadstages.Items.Clear();
+				ListColors.Clear();
 				lbHeadstages.Items.Add(last_error_message);
 			}
 		}
