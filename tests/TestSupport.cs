@@ -21,6 +21,8 @@ namespace PeltaTix.Tests
             Environment.SetEnvironmentVariable("HOME", Home);
         }
 
+        private static System.Windows.Forms.Timer watchdog;
+
         public static string SettingsFile => Path.Combine(Home, "PeltaTix", "PeltaTix.json");
 
         public static string FirmwareFolder => Path.Combine(AppContext.BaseDirectory, "Firmware");
@@ -35,6 +37,21 @@ namespace PeltaTix.Tests
                 File.Delete(SettingsFile);
             if (!keepSettings)
                 Branelor.Usb.SimulatedDevice.Reset();
+            if (watchdog == null)
+            {
+                // A dialog that no test answers would stop the run: it is closed after a while,
+                // and the test then fails on what the dialog did not do.
+                watchdog = new System.Windows.Forms.Timer { Interval = 15000 };
+                watchdog.Tick += (sender, e) =>
+                {
+                    foreach (var open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        Console.WriteLine("Unanswered dialog closed: " + open.Text);
+                        open.DialogResult = DialogResult.Cancel;
+                    }
+                };
+                watchdog.Start();
+            }
             var form = new Form1();
             form.FirmwarePath = FirmwareFolder;
             form.Show();
@@ -139,6 +156,18 @@ namespace PeltaTix.Tests
                 text?.Invoke(string.Join("\n", Texts(form)));
                 form.DialogResult = result;
             }, form => form.GetType().Name.Contains("MessageBox"));
+        }
+
+        /// <summary>
+        /// Answers the next open or save file dialog with the path, as a user types it.
+        /// </summary>
+        public static void AnswerFileDialog(string path)
+        {
+            Answer<Form>(form =>
+            {
+                form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = path;
+                form.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            }, form => form.GetType().Name == "DialogForm");
         }
 
         public static IEnumerable<string> Texts(Control control)
