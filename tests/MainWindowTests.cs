@@ -54,6 +54,27 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
+        public void UnpluggingTheConnectedStgDisconnectsAndPluggingRefreshesTheList()
+        {
+            using var form = StartForm1();
+            Connect(form, "STG 3008-FA Sim");
+            var entry = SimulatedDevice.All.Single(d => d.DeviceName == "STG 3008-FA Sim").Entry;
+            var devices = Get<ComboBox>(form, "cbDeviceList");
+
+            CBranelorUsbListNet.SimulateUnplug(entry);
+            Application.DoEvents();
+
+            Assert.False(Get<Bulb.LedBulb>(form, "ledConnected").On);
+            Assert.DoesNotContain(entry, devices.Items.Cast<CBranelorUsbListEntryNet>());
+
+            CBranelorUsbListNet.SimulatePlug(entry);
+            Application.DoEvents();
+
+            Assert.Contains(entry, devices.Items.Cast<CBranelorUsbListEntryNet>());
+            Assert.True(Get<Bulb.LedBulb>(form, "ledConnected").On);
+        }
+
+        [Fact]
         public void RepeatAndFileModesComeBackAtTheNextStart()
         {
             using (var form = StartForm1())

@@ -84,8 +84,8 @@ namespace Branelor.Usb
         public static void SimulatePlug(CBranelorUsbListEntryNet entry) => SetPlugged(entry, true);
 
         /// <summary>
-        /// Test hook: unplugs a simulated device, dropping its connections, and raises
-        /// DeviceRemoval on every live list that showed it, on the calling thread.
+        /// Test hook: unplugs a simulated device, raises DeviceRemoval on every live list that
+        /// showed it, on the calling thread, and drops its connections.
         /// </summary>
         public static void SimulateUnplug(CBranelorUsbListEntryNet entry) => SetPlugged(entry, false);
 
@@ -101,12 +101,17 @@ namespace Branelor.Usb
                     return;
                 }
                 device.Plugged = plugged;
-                device.DropConnections();
                 lists = Live.Where(l => l.Matches(device)).ToArray();
             }
             foreach (var list in lists)
             {
                 (plugged ? list.DeviceArrival : list.DeviceRemoval)?.Invoke(device.Entry);
+            }
+            // As with a real device, a connection still counts as open when the removal is
+            // reported, so that its owner can close it; what is left open is dropped after.
+            lock (SimulatedDevice.Lock)
+            {
+                device.DropConnections();
             }
         }
 
