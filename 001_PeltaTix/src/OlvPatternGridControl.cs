@@ -336,7 +336,7 @@ namespace PeltaTix
         /// </summary>
         internal void UpdateAmplitudeUnitColumnGetter(OutputModeEnum outputMode)
         {
-            foreach (var column in olvStgPattern.ColumnsInDisplayOrder)
+            foreach (var column in olvStgPattern.AllColumns)
             {
                 if (column.Name != null && column.Name.StartsWith("AmplitudeUnit"))
                 {
