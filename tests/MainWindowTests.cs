@@ -174,7 +174,7 @@ namespace PeltaTix.Tests
         {
             using var form = StartForm1();
             Click(form, "batchModeToolStripMenuItem");
-            var batch = Application.OpenForms.OfType<BatchModeDialog>().Single();
+            var batch = Get<BatchModeDialog>(form, "batchModeDialog");
             var list = Get<BrightIdeasSoftware.ObjectListView>(batch, "olvBatchModeFiles");
             var first = TempFile("a.stm3");
             var second = TempFile("b.stm3");
