@@ -153,7 +153,8 @@ namespace PeltaTix.Tests
         {
             Answer<Form>(form =>
             {
-                text?.Invoke(string.Join("\n", Texts(form)));
+                // Mono draws the message itself: it is kept in the field msgbox_text, not in a control.
+                text?.Invoke(string.Join("\n", new[] { form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form) as string }.Where(m => m != null).Concat(Texts(form))));
                 form.DialogResult = result;
             }, form => form.GetType().Name.Contains("MessageBox"));
         }

@@ -787,6 +787,8 @@ namespace PeltaTix
                 }
             }
             olvStgPattern.RefreshSelectedObjects();
+            (olvStgPattern.Tag as ChannelOrSyncoutData)?.UpdateChannelInfo();
+            CellEditFishished?.Invoke();
         }
 
         /// <summary>
@@ -810,6 +812,8 @@ namespace PeltaTix
                     patternRow.GroupRepeat = 0;
             }
             olvStgPattern.RefreshSelectedObjects();
+            (olvStgPattern.Tag as ChannelOrSyncoutData)?.UpdateChannelInfo();
+            CellEditFishished?.Invoke();
         }
 
         /// <summary>
