@@ -162,6 +162,7 @@ namespace Branelor.UsbUpdateNetDll
                         else
                         {
                             fw.lbNew.Text = "New:";
+                            fw.lbNewVersion.Visible = true;
                             fw.lbNewVersion.Text = DriverVersionNet.FormatVersion(fwEntry.fileversion);
                             fw.lbNewVersion.BackColor = backColor;
                         }
