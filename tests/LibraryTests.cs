@@ -10,24 +10,13 @@ namespace PeltaTix.Tests
     /// The firmware-update library: U1 CheckForFirmwareUpdate with its UpdateDialog, U2 the W2100
     /// headstage dialog, U3 IniFileHandler, then the rules they rest on.
     /// </summary>
-    public class LibraryTests : IDisposable
+    public class LibraryTests
     {
-        private readonly System.Windows.Forms.Timer watchdog = new System.Windows.Forms.Timer { Interval = 15000 };
-
         public LibraryTests()
         {
             SimulatedDevice.Reset();
-            // A dialog no test answers would stop the run: it is closed, and the test fails on
-            // what the dialog did not do.
-            watchdog.Tick += (sender, e) =>
-            {
-                foreach (var open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    open.DialogResult = DialogResult.Cancel;
-            };
-            watchdog.Start();
+            StartWatchdog();
         }
-
-        public void Dispose() => watchdog.Dispose();
 
         private static SimulatedDevice Sim(string name) => SimulatedDevice.All.Single(d => d.DeviceName == name);
 

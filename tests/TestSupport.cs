@@ -21,11 +21,33 @@ namespace PeltaTix.Tests
             Environment.SetEnvironmentVariable("HOME", Home);
         }
 
+        // A timer ticks in the message loop of the thread that made it.
+        [ThreadStatic]
         private static System.Windows.Forms.Timer watchdog;
 
         public static string SettingsFile => Path.Combine(Home, "PeltaTix", "PeltaTix.json");
 
         public static string FirmwareFolder => Path.Combine(AppContext.BaseDirectory, "Firmware");
+
+        /// <summary>
+        /// A dialog that no test answers would stop the run: it is closed after a while, and the
+        /// test then fails on what the dialog did not do.
+        /// </summary>
+        public static void StartWatchdog()
+        {
+            if (watchdog != null)
+                return;
+            watchdog = new System.Windows.Forms.Timer { Interval = 15000 };
+            watchdog.Tick += (sender, e) =>
+            {
+                foreach (var open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    Console.WriteLine("Unanswered dialog closed: " + open.Text);
+                    open.DialogResult = DialogResult.Cancel;
+                }
+            };
+            watchdog.Start();
+        }
 
         /// <summary>
         /// Opens the main window as Program does, from no settings file (or the one the test
@@ -37,21 +59,7 @@ namespace PeltaTix.Tests
                 File.Delete(SettingsFile);
             if (!keepSettings)
                 Branelor.Usb.SimulatedDevice.Reset();
-            if (watchdog == null)
-            {
-                // A dialog that no test answers would stop the run: it is closed after a while,
-                // and the test then fails on what the dialog did not do.
-                watchdog = new System.Windows.Forms.Timer { Interval = 15000 };
-                watchdog.Tick += (sender, e) =>
-                {
-                    foreach (var open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        Console.WriteLine("Unanswered dialog closed: " + open.Text);
-                        open.DialogResult = DialogResult.Cancel;
-                    }
-                };
-                watchdog.Start();
-            }
+            StartWatchdog();
             var form = new Form1();
             form.FirmwarePath = FirmwareFolder;
             form.Show();
