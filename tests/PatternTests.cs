@@ -434,6 +434,15 @@ namespace PeltaTix.Tests
         }
 
         [Theory]
+        [InlineData(-5000000, StgInfo.Exponent.Micro, OutputModeEnum.VoltageMode, "-5 V")]
+        [InlineData(2500000000, StgInfo.Exponent.Micro, OutputModeEnum.VoltageMode, "2500 V")]
+        [InlineData(1999, StgInfo.Exponent.Nano, OutputModeEnum.CurrentMode, "1999 nA")]
+        public void AmplitudesAreShownInTheLargestUnitUpToVoltsAndAmperes(long value, StgInfo.Exponent exponent, OutputModeEnum mode, string shown)
+        {
+            Assert.Equal(shown, StgInfo.FormatAmplitude(value, exponent, mode));
+        }
+
+        [Theory]
         [InlineData(new[] { 0, 0, 0 }, new[] { 0, 0, 0 }, 700)]
         [InlineData(new[] { 3, 0, 1 }, new[] { 0, 0, 0 }, 900)]
         [InlineData(new[] { 0, 0, 0 }, new[] { -1, 2, 0 }, 1000)]

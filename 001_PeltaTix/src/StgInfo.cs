@@ -30,9 +30,9 @@ namespace PeltaTix
                 return zeroAmplitude;
 
             // Rescales by 1000 while the magnitude is 2000 or more. For example, 5000000 µV
-            // becomes 5000 mV, then 5 V, while 1500 mV stays as it is. Stepping past None would
-            // index out of range.
-            while (Math.Abs(value) >= 2000)
+            // becomes 5000 mV, then 5 V, while 1500 mV stays as it is. It stops at None, so
+            // 2500 V stays 2500 V.
+            while (Math.Abs(value) >= 2000 && exponent > Exponent.None)
             {
                 value /= 1000;
                 exponent -= 1;
