@@ -145,6 +145,8 @@ namespace PeltaTix.Tests
             Select(grid, 0, 1);
             RightClickMenu(grid, 0, "GroupRepeat", "Ungroup");
             Assert.Equal(2000 * 2 + 500, channel.TotalTime);
+            RightClickMenu(grid, 0, "AmplitudeUnit0", "mV");
+            Assert.Equal(1500m, channel.MaxChannelAmplitude);
         }
 
         [Fact]
@@ -181,6 +183,11 @@ namespace PeltaTix.Tests
             Assert.Same(data.ChannelData[1], pasted.ChannelOrSyncoutData);
             Assert.Equal(2, grid.Items.Count);
             Assert.EndsWith(" *", form.Text);
+
+            // Deleting every row leaves the empty row to type into.
+            Select(grid, 0, 1);
+            Click(form, "deleteToolStripMenuItem");
+            Assert.True(data.ChannelData[1].PatternRows.Single().IsEmpty());
         }
 
         [Fact]
@@ -193,8 +200,10 @@ namespace PeltaTix.Tests
 
             Call(form, "SerializeStm3", path);
             Assert.EndsWith(" - " + path, form.Text);
+            Get<TextBox>(form, "tbComment").Text = "old";
             Click(form, "newToolStripMenuItem");
             Assert.False(Data(form).HasData());
+            Assert.Equal(("", false), (Get<TextBox>(form, "tbComment").Text, form.Text.EndsWith(" *")));
 
             var recent = Get<ToolStripMenuItem>(form, "fileToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&1 first.stm3");
             recent.PerformClick();
@@ -231,8 +240,11 @@ namespace PeltaTix.Tests
         public void P6_ImportAsciiWithoutHeaderThroughThePreviewDialog()
         {
             using var form = StartForm1();
+            var channel = Data(form).ChannelData[1];
+            channel.PatternRows.InsertRange(0, [Row(channel, 5, 0, 1, D.ms), Row(channel, 6, 0, 1, D.ms), Row(channel, 7, 0, 1, D.ms)]);
             var path = TempFile("plain.txt");
             File.WriteAllText(path, "# absolute time [s], value [µV]\n0.001 100\n0.003 -200\n0.004 300\n");
+            AnswerFileDialog(path);
             Answer<ImportSettings>(dialog =>
             {
                 Get<ComboBox>(dialog, "cbImportIntoChannel").SelectedIndex = 1;
@@ -242,14 +254,16 @@ namespace PeltaTix.Tests
                 Get<Button>(dialog, "btnOK").PerformClick();
             });
 
-            var ascii = new StmAscii(Data(form));
-            Assert.True(ascii.Import(path), ascii.ErrorMessage);
-            Call(form, "RefreshOlvAndChart");
+            Click(form, "importASCIIToolStripMenuItem");
 
-            Assert.Equal("-400:3000,600:1000", Points(Data(form).ChannelData[1]));
+            // The imported rows replace the old ones, and the window takes the file's current mode.
+            Assert.Equal("-400:3000,600:1000", Points(channel));
+            Assert.True(channel.PatternRows[2].IsEmpty());
             Assert.False(Data(form).ChannelData[0].HasData());
+            Assert.True(Get<RadioButton>(form, "rbOutputModeCurrent").Checked);
+            Assert.EndsWith(" *", form.Text);
             Answer<ImportSettings>(dialog => Get<Button>(dialog, "btnCancel").PerformClick());
-            ascii = new StmAscii(Data(form));
+            var ascii = new StmAscii(Data(form));
             Assert.False(ascii.Import(path));
             Assert.Equal("Import Canceled", ascii.ErrorMessage);
         }

@@ -955,9 +955,8 @@ namespace PeltaTix
 
         private void newToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            NewStmFile(new StmFileData(), null);
             SetCurrentFilename(null);
-            stmFileData = new StmFileData();
-            RefreshOlvAndChart();
         }
 
         private void openToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1252,7 +1251,12 @@ namespace PeltaTix
                 MessageBox.Show(stmAscii.ErrorMessage, "Import failed");
                 return;
             }
+            // The import may have switched the output mode; stmFileData already has it, so no
+            // conversion dialog is shown.
+            rbOutputModeDict.RadiobuttonSetChecked(stmFileData.OutputMode);
+            UserSettings.OutputMode = stmFileData.OutputMode;
             RefreshOlvAndChart();
+            UpdateTitle();
         }
 
         private void exportASCIIFileToolStripMenuItem_Click(object sender, System.EventArgs e)

@@ -171,6 +171,9 @@ public partial class ImportSettings : Form
     {
         var patternRowCount = 0;
         var absoluteTime = 0m;
+        // The imported rows replace the channel's rows, starting from one empty row.
+        activeChannel.PatternRows.Clear();
+        activeChannel.PatternRows.Add(new PatternRow(activeChannel));
         foreach (var item in dataFileLines)
         {
             if (item.LineNumber < FirstRow)

@@ -728,6 +728,8 @@ namespace PeltaTix
                 // edit uses.
                 args.Column.AspectPutter(args.Model, toolStripItem.Tag);
                 olvStgPattern.RefreshObject(args.Model);
+                (olvStgPattern.Tag as ChannelOrSyncoutData)?.UpdateChannelInfo();
+                CellEditFishished?.Invoke();
             }
         }
 
@@ -909,6 +911,9 @@ namespace PeltaTix
                 patternGrid.PatternRows.Remove((PatternRow)selectedItem.RowObject);
 
             olvStgPattern.SetObjects(patternGrid.PatternRows);
+            // An empty row is kept to type into when every row was deleted.
+            if (patternGrid.PatternRows.Count == 0)
+                AddRow(patternGrid);
             patternGrid.UpdateChannelInfo();
             CellEditFishished?.Invoke();
         }
