@@ -399,7 +399,9 @@ namespace PeltaTix.Tests
             var batch = Get<BatchModeDialog>(form, "batchModeDialog");
             Assert.True(batch.Visible);
             var list = Get<ObjectListView>(batch, "olvBatchModeFiles");
-            Type(list, 0, "Filename", first);
+            // The "..." button of the empty row (its column has no name) browses for the file.
+            AnswerFileDialog(first);
+            ClickCell(list, 0, "");
             Type(list, 1, "Filename", second);
             Assert.Equal("00:00:01", list.Items[0].SubItems[3].Text);
             Get<CheckBox>(batch, "cbStartAfterDownload").Checked = true;

@@ -177,7 +177,7 @@ namespace PeltaTix
                 using (OpenFileDialog openFileDialog = new OpenFileDialog())
                 {
                     var item = (BatchFileItem)clickEventArgs.Model;
-                    openFileDialog.InitialDirectory = Path.GetDirectoryName(item.Filename);
+                    openFileDialog.InitialDirectory = string.IsNullOrEmpty(item.Filename) ? null : Path.GetDirectoryName(item.Filename);
                     openFileDialog.Filter = Constants.FileFilter;
                     openFileDialog.FilterIndex = 1;
                     openFileDialog.RestoreDirectory = true;

@@ -391,7 +391,7 @@ namespace PeltaTix
                 // The models are the EmfRow objects from emfRows, so the chosen file is written
                 // straight into that row.
                 var emfRow = (EmfRow)e.Model;
-                openFileDialog.InitialDirectory = Path.GetDirectoryName(emfRow.Filename);
+                openFileDialog.InitialDirectory = string.IsNullOrEmpty(emfRow.Filename) ? null : Path.GetDirectoryName(emfRow.Filename);
                 openFileDialog.Filter = Constants.FileFilter;
                 openFileDialog.FilterIndex = 1;
                 openFileDialog.RestoreDirectory = true;

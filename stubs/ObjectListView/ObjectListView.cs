@@ -426,6 +426,18 @@ namespace BrightIdeasSoftware
             (editor as TextBox)?.SelectAll();
         }
 
+        /// <summary>
+        /// Enter and Escape in the editor end the edit here, before the form's AcceptButton or
+        /// CancelButton get them, so the dialog stays open.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (editor == null || (keyData != Keys.Enter && keyData != Keys.Escape))
+                return base.ProcessDialogKey(keyData);
+            Editor_KeyDown(editor, new KeyEventArgs(keyData));
+            return true;
+        }
+
         private void Editor_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
