@@ -71,12 +71,17 @@ namespace PeltaTix.Tests
                 {
                     var main = Row(dialog, "Main firmware");
                     before = RowText(main);
-                    Answer<UpdateDialog>(busy =>
+                    // The flash reports its first status while it runs: closing is refused then.
+                    var status = Get<Label>(dialog, "lbStatus");
+                    EventHandler closeOnce = null;
+                    closeOnce = (_, _) =>
                     {
+                        status.TextChanged -= closeOnce;
                         AnswerMessageBox(DialogResult.OK, text => refusal = text);
-                        busy.Close();
-                        openDuringUpdate = busy.Visible;
-                    }, busy => Get<bool>(busy, "runningupdate"));
+                        dialog.Close();
+                        openDuringUpdate = dialog.Visible;
+                    };
+                    status.TextChanged += closeOnce;
                     Get<Button>(main, "btUpdate").PerformClick();
                     WaitFor(() => Get<Label>(main, "lbNew").Text == "Up to date!");
                     after = RowText(main);

@@ -394,6 +394,8 @@ namespace PeltaTix.Tests
             using var form = StartForm1();
             var first = WritePattern("first.stm3", (1, 1000));
             var second = WritePattern("second.stm3", (2, 1000));
+            StgStatusNet ready = null;
+            Get<CStg200xDownloadNet>(form, "stgDevice").Stg200xPollStatusEvent += (_, status, _) => ready ??= status;
             Connect(form, Stg3008);
             Click(form, "batchModeToolStripMenuItem");
             var batch = Get<BatchModeDialog>(form, "batchModeDialog");
@@ -404,6 +406,14 @@ namespace PeltaTix.Tests
             ClickCell(list, 0, "");
             Type(list, 1, "Filename", second);
             Assert.Equal("00:00:01", list.Items[0].SubItems[3].Text);
+
+            // A status event that finds trigger 0 ready, such as the one after connecting, does not
+            // end a file that has not played.
+            Assert.True(WaitFor(() => ready != null));
+            Click(batch, "btnStart");
+            Call(form, "StgDeviceOnStg200xPollStatusEvent", 0u, ready, new int[8]);
+            Assert.Equal("Download", list.Items[0].SubItems[4].Text);
+            Click(batch, "btnStop");
             Get<CheckBox>(batch, "cbStartAfterDownload").Checked = true;
 
             var led = Get<Bulb.LedBulb>(form, "ledBulb1");

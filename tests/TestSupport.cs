@@ -25,26 +25,34 @@ namespace PeltaTix.Tests
         [ThreadStatic]
         private static System.Windows.Forms.Timer watchdog;
 
+        // Counts the tests started, so that an answer a test left waiting is dropped in the next.
+        private static int test;
+
         public static string SettingsFile => Path.Combine(Home, "PeltaTix", "PeltaTix.json");
 
         public static string FirmwareFolder => Path.Combine(AppContext.BaseDirectory, "Firmware");
 
         /// <summary>
-        /// A dialog that no test answers would stop the run: it is closed after a while, and the
-        /// test then fails on what the dialog did not do.
+        /// Each test starts here. A dialog that no test answers would stop the run: one that is
+        /// still open a whole tick after it was first seen is closed, and the test then fails on
+        /// what the dialog did not do.
         /// </summary>
         public static void StartWatchdog()
         {
+            test++;
             if (watchdog != null)
                 return;
-            watchdog = new System.Windows.Forms.Timer { Interval = 15000 };
+            var seen = new List<Form>();
+            watchdog = new System.Windows.Forms.Timer { Interval = 30000 };
             watchdog.Tick += (sender, e) =>
             {
-                foreach (var open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                var modal = Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList();
+                foreach (var open in modal.Intersect(seen))
                 {
                     Console.WriteLine("Unanswered dialog closed: " + open.Text);
                     open.DialogResult = DialogResult.Cancel;
                 }
+                seen = modal;
             };
             watchdog.Start();
         }
@@ -137,19 +145,21 @@ namespace PeltaTix.Tests
         }
 
         /// <summary>
-        /// Answers the next visible form that matches, as soon as it shows.
+        /// Answers the next visible form that matches, as soon as it shows, within this test.
         /// </summary>
         public static void Answer<TForm>(Action<TForm> answer, Func<TForm, bool> match = null) where TForm : Form
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            var owner = test;
             timer.Tick += (sender, e) =>
             {
-                var form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
-                if (form == null)
+                var form = owner != test ? null : Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                if (form == null && owner == test)
                     return;
                 timer.Stop();
                 timer.Dispose();
-                answer(form);
+                if (form != null)
+                    answer(form);
             };
             timer.Start();
         }

@@ -261,11 +261,12 @@ namespace PeltaTix
 
 
         /// <summary>
-        /// May be called off the UI thread, so state changes go through Invoke.
+        /// May be called off the UI thread, so state changes go through Invoke. Only a file that
+        /// TriggerStarted saw start (the stopwatch runs) counts as finished.
         /// </summary>
         public void TriggerFinished()
         {
-            if (activeFileIndex < 0)
+            if (activeFileIndex < 0 || !stopwatch.IsRunning)
             {
                 return;
             }
@@ -583,6 +584,7 @@ namespace PeltaTix
 
         private void CloseBatch()
         {
+            stopwatch.Stop();
             BatchRunning = false;
             Hide();
         }
