@@ -413,6 +413,16 @@ namespace PeltaTix.Tests
             Click(batch, "btnStart");
             Call(form, "StgDeviceOnStg200xPollStatusEvent", 0u, ready, new int[8]);
             Assert.Equal("Download", list.Items[0].SubItems[4].Text);
+            // Each file played moves the batch on; a connection change in between keeps its row.
+            foreach (var _ in new[] { 1, 2 })
+            {
+                ready.TiggerStatus[0] = Stg200xTriggerStatusEnumNet.trigger_one_shot_busy;
+                Call(form, "StgDeviceOnStg200xPollStatusEvent", 0u, ready, new int[8]);
+                ready.TiggerStatus[0] = Stg200xTriggerStatusEnumNet.trigger_ready;
+                Call(form, "StgDeviceOnStg200xPollStatusEvent", 0u, ready, new int[8]);
+                Call(form, "ConnectionStatus");
+            }
+            Assert.Equal(("Finished", "Finished", false), (list.Items[0].SubItems[4].Text, list.Items[1].SubItems[4].Text, batch.BatchRunning));
             Click(batch, "btnStop");
             Get<CheckBox>(batch, "cbStartAfterDownload").Checked = true;
 

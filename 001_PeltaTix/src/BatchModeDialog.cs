@@ -63,8 +63,8 @@ namespace PeltaTix
         private readonly ObjectListView olvBatchModeFiles = new ObjectListView();
         private string currentBatchFileName = string.Empty;
         /// <summary>
-        /// Row of the file being run, or -1 while no batch runs. EnableButtons resets it to 0 or -1
-        /// on every call.
+        /// Row of the file being run, or -1 while no batch runs. EnableButtons sets it to 0 when a
+        /// batch starts and to -1 when it ends; while a batch runs, it keeps its row.
         /// </summary>
         private int activeFileIndex = -1;
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
@@ -261,13 +261,20 @@ namespace PeltaTix
 
 
         /// <summary>
-        /// May be called off the UI thread, so state changes go through Invoke. Only a file that
-        /// TriggerStarted saw start (the stopwatch runs) counts as finished.
+        /// May be called off the UI thread, so it is re-run on the UI thread, where Stop cannot
+        /// change the row in between. Only a file that TriggerStarted saw start (the stopwatch
+        /// runs) counts as finished.
         /// </summary>
         public void TriggerFinished()
         {
             if (activeFileIndex < 0 || !stopwatch.IsRunning)
             {
+                return;
+            }
+
+            if (InvokeRequired)
+            {
+                Invoke(new MethodInvoker(TriggerFinished));
                 return;
             }
 
@@ -460,7 +467,7 @@ namespace PeltaTix
 
         private void btnSave_Click(object? sender, EventArgs e)
         {
-            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            using SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter = Constants.BatchFilter;
             saveFileDialog.FilterIndex = 1;
             saveFileDialog.RestoreDirectory = true;
@@ -552,7 +559,7 @@ namespace PeltaTix
 
         private void EnableButtons()
         {
-            activeFileIndex = batchRunning ? 0 : -1;
+            activeFileIndex = batchRunning ? Math.Max(activeFileIndex, 0) : -1;
 
             btnLoad.Enabled = !BatchRunning;
             btnSave.Enabled = !BatchRunning;
