@@ -172,6 +172,11 @@ namespace PeltaTix.Tests
             Assert.Equal("", Points(Data(form).SyncoutData[1]));
             Assert.True(Get<ToolStripMenuItem>(form, "autosyncToolStripMenuItem").Checked);
             Assert.False(OpensEditor(form, "Sync 1"));
+            // Neither a state from the right-click menu nor Delete changes the locked output.
+            PatternTests.RightClickMenu(Grid(form), 0, "AmplitudeValue1", "Off");
+            PatternTests.Select(Grid(form), 0);
+            Click(form, "deleteToolStripMenuItem");
+            Assert.Equal("0:900,1:2300", Points(Data(form).SyncoutData[0]));
         }
 
         [Fact]

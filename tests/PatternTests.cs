@@ -57,7 +57,7 @@ namespace PeltaTix.Tests
             Application.DoEvents();
         }
 
-        private static void RightClickMenu(ObjectListView list, int row, string column, string item)
+        internal static void RightClickMenu(ObjectListView list, int row, string column, string item)
         {
             ContextMenuStrip menu = null;
             EventHandler<CellRightClickEventArgs> grab = (_, e) => menu = e.MenuStrip;
@@ -69,7 +69,7 @@ namespace PeltaTix.Tests
             Application.DoEvents();
         }
 
-        private static void Select(ObjectListView list, params int[] rows)
+        internal static void Select(ObjectListView list, params int[] rows)
         {
             foreach (ListViewItem item in list.Items)
                 item.Selected = rows.Contains(item.Index);

@@ -467,23 +467,23 @@ namespace PeltaTix
                 // The top edge goes on the first row of a group, the one whose predecessor is not
                 // inside a group. Column 0, the row number, is skipped.
                 if (previousItemGroupRepeat >= 0 && currentItemGrouprepeat < 0 && Column.Index > 0)
-                    graphics.DrawLine(new Pen(Color.Black), rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Top); // draw top line
+                    graphics.DrawLine(Pens.Black, rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Top); // draw top line
 
                 // Side edges go on rows inside a group and on the row just after them, which is
                 // the group's last row.
                 if (currentItemGrouprepeat < 0 || previousItemGroupRepeat < 0)
                 {
                     if (Column.Index == 1) // draw left line
-                        graphics.DrawLine(new Pen(Color.Black), rectangle.Left + 1, rectangle.Top, rectangle.Left + 1, rectangle.Bottom);
+                        graphics.DrawLine(Pens.Black, rectangle.Left + 1, rectangle.Top, rectangle.Left + 1, rectangle.Bottom);
 
                     if (Column.Index == ListView!.Columns.Count - 1) // draw right line
-                        graphics.DrawLine(new Pen(Color.Black), rectangle.Right - 1, rectangle.Top, rectangle.Right - 1, rectangle.Bottom);
+                        graphics.DrawLine(Pens.Black, rectangle.Right - 1, rectangle.Top, rectangle.Right - 1, rectangle.Bottom);
                 }
 
                 // The bottom edge goes on the group's last row, 2 pixels up so it stays inside the
                 // cell.
                 if (previousItemGroupRepeat < 0 && currentItemGrouprepeat >= 0 && Column.Index > 0)
-                    graphics.DrawLine(new Pen(Color.Black), rectangle.Left, rectangle.Bottom - 2, rectangle.Right, rectangle.Bottom - 2); // draw bottom line
+                    graphics.DrawLine(Pens.Black, rectangle.Left, rectangle.Bottom - 2, rectangle.Right, rectangle.Bottom - 2); // draw bottom line
 
                 DrawAlignedImageAndText(graphics, rectangle);
             }
@@ -722,13 +722,17 @@ namespace PeltaTix
 
             var args = (toolStripItem.Owner?.Tag as CellRightClickEventArgs);
 
-            if (args != null)
+            var patternGrid = olvStgPattern.Tag as ChannelOrSyncoutData;
+
+            // As with a cell edit, the AutoSync pre row and read-only channels are left unchanged.
+            if (args != null && !((PatternRow)args.Model).AutoSyncPreTime
+                && patternGrid?.StmFileData.IsChannelReadonly(patternGrid.ChannelType, patternGrid.ChannelNumber) != true)
             {
                 // The chosen enum value goes through the column's own putter, the same path a cell
                 // edit uses.
                 args.Column.AspectPutter(args.Model, toolStripItem.Tag);
                 olvStgPattern.RefreshObject(args.Model);
-                (olvStgPattern.Tag as ChannelOrSyncoutData)?.UpdateChannelInfo();
+                patternGrid?.UpdateChannelInfo();
                 CellEditFishished?.Invoke();
             }
         }
@@ -904,11 +908,13 @@ namespace PeltaTix
         {
             var patternGrid = olvStgPattern.Tag as ChannelOrSyncoutData;
 
-            if (patternGrid == null)
+            // Like paste, deleting is refused on read-only channels, and the AutoSync pre row stays.
+            if (patternGrid == null || patternGrid.StmFileData.IsChannelReadonly(patternGrid.ChannelType, patternGrid.ChannelNumber))
                 return;
 
             foreach (OLVListItem selectedItem in olvStgPattern.SelectedItems)
-                patternGrid.PatternRows.Remove((PatternRow)selectedItem.RowObject);
+                if (!((PatternRow)selectedItem.RowObject).AutoSyncPreTime)
+                    patternGrid.PatternRows.Remove((PatternRow)selectedItem.RowObject);
 
             olvStgPattern.SetObjects(patternGrid.PatternRows);
             // An empty row is kept to type into when every row was deleted.
