@@ -621,6 +621,7 @@ namespace PeltaTix.Tests
         [InlineData("format: 5\nchannel: 1\nvalue time\n", "Line: 8: Wrong number of header items for specified format")]
         [InlineData("channel: 1\npulse value value time\n", "Line: 6: 'format' Parameter(s) missing")]
         [InlineData("format: 5\n0 0 1 100\n", "Line: 7: Invalid Channel number")]
+        [InlineData("format: 5\nchannel\npulse value value time\n", "Line: 7: Invalid Channel number")]
         public void ImportErrorsNameTheLine(string body, string error)
         {
             Fresh();

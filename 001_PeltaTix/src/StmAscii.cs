@@ -325,8 +325,13 @@ namespace PeltaTix
         private bool ParseChannelNumber(string row)
         {
             // From "channel: 3" the token at index 1 is "3", which is stored as zero-based index
-            // 2.
+            // 2. A line with no token after the keyword is an error.
             var param = row.Split([':', ' ', '\t'], StringSplitOptions.RemoveEmptyEntries);
+            if (param.Length < 2)
+            {
+                error = "Invalid Channel number";
+                return false;
+            }
             int.TryParse(param[1], out var channelNum);
             importSettings.AddChannel(channelNum - 1);
             return true;
