@@ -317,6 +317,10 @@ namespace PeltaTix.Tests
             Assert.True(Get<ToolStripMenuItem>(form, "cloneChannelsToolStripMenuItem").Checked);
             Assert.All(data.ChannelData, c => Assert.Equal("4000:60", Points(c)));
             Assert.NotSame(data.ChannelData[0].PatternRows[0], data.ChannelData[7].PatternRows[0]);
+            // The clones are read-only but follow no channel: AutoSync stays off and adds no Pre row.
+            data.AutoSyncPreTime = 100;
+            data.GenerateAutoSync(0);
+            Assert.False(data.ChannelData[0].PatternRows[0].AutoSyncPreTime);
 
             Type(grid, 0, "DurationValue0", "80");
             Assert.Equal("4000:80", Points(data.ChannelData[5]));

@@ -102,9 +102,11 @@ namespace PeltaTix
 
         public bool IsAutoSyncEnabled()
         {
+            // Only the AutoSync map counts: cloning makes sync outputs read-only too.
             for (var i=0; i < Form1.UserSettings.SyncOutChannels; i++)
-                if (IsChannelReadonly(ChannelTypeEnum.Sync, i))
-                    return true;
+                for (var c = 0; c < Form1.UserSettings.AnalogChannels; c++)
+                    if (AutoSyncMap[i, c])
+                        return true;
 
             return false;
         }
