@@ -177,6 +177,7 @@ namespace PeltaTix
             {
                 if (stgDevice.IsConnected())
                 {
+                    stgDevice.Stg200xPollStatusEvent -= StgDeviceOnStg200xPollStatusEvent;
                     stgDevice.Disconnect();
                     ConnectionStatus();
                 }
@@ -326,7 +327,7 @@ namespace PeltaTix
             if (ret == 0)
             {
                 // The poll handler is attached only on a successful connect, and DisconnectFromStg
-                // detaches it again.
+                // or the device's removal detaches it again.
                 stgDevice.Stg200xPollStatusEvent += StgDeviceOnStg200xPollStatusEvent;
             }
             ConnectionStatus();
@@ -642,10 +643,13 @@ namespace PeltaTix
             }
 
             e.Graphics.FillRectangle(backgroundBrush, e.Bounds);
+            // Only the overdrive brush made above is this method's own to dispose.
+            if (backgroundBrush != SystemBrushes.Window && backgroundBrush != SystemBrushes.Control)
+                backgroundBrush.Dispose();
             e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
             TabPage page = tc.TabPages[e.Index];
 
-            Font subFont = new Font(tc.Font.FontFamily, 7, FontStyle.Regular, GraphicsUnit.Point);
+            using Font subFont = new Font(tc.Font.FontFamily, 7, FontStyle.Regular, GraphicsUnit.Point);
             int offsetX = e.Bounds.X + 2;
             int textOffsetY = e.Bounds.Y + 4;
             int fontHeight = tc.Font.Height;
@@ -1555,10 +1559,15 @@ namespace PeltaTix
             // One segment is reserved per list entry, even for empty names.
             // DeserializeAndSendStmFileData skips those, leaving their segment unloaded.
             SetMultiFileSegmentsEqually(listOfFiles.Length);
+            string failed = string.Empty;
             for (int i = 0; i < listOfFiles.Length; i++)
             {
-                DeserializeAndSendStmFileData(i, listOfFiles[i]);
+                if (!DeserializeAndSendStmFileData(i, listOfFiles[i]) && !string.IsNullOrEmpty(listOfFiles[i]))
+                    failed += listOfFiles[i] + "\n";
             }
+            // Named files that could not be read or sent are reported together.
+            if (failed != string.Empty)
+                MessageBox.Show("Not downloaded:\n" + failed, "Download failed");
         }
     }
 }

@@ -538,7 +538,7 @@ namespace PeltaTix
 
         private void btnSave_Click(object sender, EventArgs e)
         {
-            var saveFileDialog = new SaveFileDialog
+            using var saveFileDialog = new SaveFileDialog
             {
                 Filter = Constants.Mf2Filter,
                 FilterIndex = 1,
