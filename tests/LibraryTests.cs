@@ -183,7 +183,10 @@ namespace PeltaTix.Tests
             ini.SetValue("Device", "Name", "STG 2004");
             ini.SetInt("Device", "Channels", 4);
             ini.SetBool("Options", "Dark", true);
+            ini.SetValue("Options", "Unit", "µA");
             ini.Save();
+            var latin = TempFile("latin.ini");
+            ini.Save(latin, System.Text.Encoding.GetEncoding(28591));
 
             var again = new IniFileHandler(path);
 
@@ -191,6 +194,8 @@ namespace PeltaTix.Tests
             Assert.Equal("STG 2004", again.GetString("Device", "Name", null));
             Assert.Equal(4, again.GetInt("Device", "Channels", 0));
             Assert.True(again.GetBool("Options", "Dark", false));
+            Assert.Equal("µA", again.GetString("Options", "Unit", null));
+            Assert.Contains("Unit=µA", File.ReadAllText(latin, System.Text.Encoding.GetEncoding(28591)));
         }
 
         [Theory]
@@ -268,7 +273,7 @@ namespace PeltaTix.Tests
         public void CommentsBlankLinesKeysBeforeTheFirstHeaderAndRepeatedKeysAreRead()
         {
             var path = TempFile("list.ini");
-            File.WriteAllText(path, "; list\r\nloose=1\r\n\r\n  ; indented\r\n[Main]\r\n\r\nfile = a.bfw\r\n;file=hidden.bfw\r\nfile=b.bfw\r\nname=x\r\n");
+            File.WriteAllText(path, "; list\r\nloose=1\r\n\r\n  ; indented\r\n[Main]\r\n\r\nfile = a.bfw\r\n;file=hidden.bfw\r\nfile=b.bfw\r\nname=x;y\r\n");
 
             var ini = new IniFileHandler(path);
 
@@ -276,6 +281,7 @@ namespace PeltaTix.Tests
             Assert.Equal("1", ini.GetString("", "loose", null));
             Assert.Equal(new[] { "file", "name" }, ini.KeyNames("Main"));
             Assert.Equal("a.bfw,b.bfw", ini.GetString("Main", "file", null));
+            Assert.Equal("x;y", ini.GetString("Main", "name", null));
         }
 
         [Fact]

@@ -68,10 +68,10 @@ namespace Branelor.UsbUpdateNetDll
 
         /// <summary>
         /// Collapses every run of comment lines and blank lines, with their line breaks, into one
-        /// "\n", so the later split sees only content lines. A comment is removed only when a line
-        /// break follows it.
+        /// "\n", so the later split sees only content lines. A comment is a line starting with ';'
+        /// and is removed only when a line break follows it; a ';' inside a value is kept.
         /// </summary>
-        private readonly Regex regRemoveEmptyAndCommentLines = new Regex(@"(\s*;.*\r?\n)+|\r?\n(\s*\r?\n)*", RegexOptions.Multiline | RegexOptions.Compiled);
+        private readonly Regex regRemoveEmptyAndCommentLines = new Regex(@"(^\s*;.*\r?\n)+|\r?\n(\s*\r?\n)*", RegexOptions.Multiline | RegexOptions.Compiled);
         /// <summary>
         /// An empty header "[]" yields an empty section name, which is the same section that holds
         /// keys found before any header. The Key group also takes trailing blanks before '=', which
@@ -267,13 +267,13 @@ namespace Branelor.UsbUpdateNetDll
         {
             // Instances built from a stream or with the empty constructor have no file name, so
             // this overload throws for them.
-            if (!string.IsNullOrEmpty(currentFileName)) Save(currentFileName, Encoding.UTF8);
+            if (!string.IsNullOrEmpty(currentFileName)) Save(currentFileName, new UTF8Encoding(false));
             else throw new FileNotFoundException("Filename is null or empty");
         }
 
         public void Save(string fileName)
         {
-            Save(fileName, Encoding.UTF8);
+            Save(fileName, new UTF8Encoding(false));
         }
 
         public void Save(string fileName, Encoding encoding)
@@ -289,7 +289,7 @@ namespace Branelor.UsbUpdateNetDll
 
         public void Save(Stream stream)
         {
-            Save(stream, Encoding.UTF8);
+            Save(stream, new UTF8Encoding(false));
         }
 
         public void Save(Stream stream, Encoding encoding)
@@ -299,14 +299,17 @@ namespace Branelor.UsbUpdateNetDll
 
             // Disposing the writer also closes the stream passed in, so a caller cannot keep using
             // it after Save.
-            using (var writer = new StreamWriter(stream, new UTF8Encoding(false)))
+            using (var writer = new StreamWriter(stream, encoding))
             {
+                bool first = true;
                 foreach (var sectionPair in data)
                 {
-                    // A section with an empty name is written without a header, so its keys appear
-                    // as bare lines.
-                    if (!string.IsNullOrEmpty(sectionPair.Key))
+                    // A section with an empty name is written without a header when it comes
+                    // first, so its keys appear as bare lines; after another section it gets the
+                    // empty header "[]", which reads back as the same section.
+                    if (!string.IsNullOrEmpty(sectionPair.Key) || !first)
                         writer.WriteLine("[{0}]", sectionPair.Key);
+                    first = false;
 
                     NameValueCollection keyPairs = sectionPair.Value;
                     foreach (string key in keyPairs.Keys)
