@@ -175,6 +175,46 @@ namespace PeltaTix.Tests
             Assert.Contains("No headstage selected or headstage does not respond!", noneSelected);
         }
 
+        /// <summary>
+        /// Hands the headstage dialog the check's device and folder, noting each time the dialog
+        /// looks up the folder, in the middle of filling its list, whether a click could reach
+        /// Refresh or Cancel.
+        /// </summary>
+        private class FillWatcher(CheckForFirmwareUpdate check, Func<bool> clickable) : IUpdateHandler
+        {
+            public bool Clickable;
+            public event PrepareForFirmwareUpdate PrepareForFirmwareUpdateEvent;
+            public event Update UpdateEvent;
+            public event PrepareDialog PrepareDialogEvent;
+            public event OverwriteFirmwareEntry OverwriteFirmwareEntryEvent;
+            public string GetPath() { Clickable |= clickable(); return check.GetPath(); }
+            public CBranelorUsbNet GetDevice() => check.GetDevice();
+            public FirmwareCodeListDictionary GetFirmwareListDictionary() => check.GetFirmwareListDictionary();
+            public void PrepareForFirmwareUpdateEventHandler(bool prepare) { }
+            public void PrepareDialogEventHandler(Form dlg) { }
+            public void UpdateDictionary() { }
+            public void UpdateNewFirmwareFromIniFile() { }
+        }
+
+        [Fact]
+        public void HeadstageListCannotBeRefreshedOrClosedWhileItFills()
+        {
+            using var check = Check("W2100 Sim");
+            W2100HSFirmwareUpdatePrepDlg dialog = null;
+            var watcher = new FillWatcher(check, () => Get<Button>(dialog, "btRefresh").Enabled || Get<Button>(dialog, "btFirmwareUpdateCancel").Enabled);
+            using (dialog = new W2100HSFirmwareUpdatePrepDlg(watcher))
+            {
+                Answer<W2100HSFirmwareUpdatePrepDlg>(shown =>
+                {
+                    Click(shown, "btRefresh");
+                    shown.Close();
+                }, shown => Get<Button>(shown, "btFirmwareUpdateOk").Enabled);
+                dialog.ShowDialog();
+            }
+
+            Assert.False(watcher.Clickable);
+        }
+
         [Fact]
         public void IniFileIsWrittenAndReadBack()
         {

@@ -460,19 +460,27 @@ namespace Branelor.UsbUpdateNetDll
 
 			// Disabled while filling, because DoEvents in FillList can dispatch clicks.
 			btFirmwareUpdateOk.Enabled = false;
+			btRefresh.Enabled = false;
+			btFirmwareUpdateCancel.Enabled = false;
 
 			FillList();
 
 			btFirmwareUpdateOk.Enabled = true;
+			btRefresh.Enabled = true;
+			btFirmwareUpdateCancel.Enabled = true;
 		}
 
 		private void btRefresh_Click(object sender, EventArgs e)
 		{
 			btFirmwareUpdateOk.Enabled = false;
+			btRefresh.Enabled = false;
+			btFirmwareUpdateCancel.Enabled = false;
 
 			FillList();
 
 			btFirmwareUpdateOk.Enabled = true;
+			btRefresh.Enabled = true;
+			btFirmwareUpdateCancel.Enabled = true;
 		}
 
 		private void lbHeadstages_DrawItem(object sender, DrawItemEventArgs e)
@@ -485,9 +493,9 @@ namespace Branelor.UsbUpdateNetDll
 			{
 				c = Color.FromArgb(255, 255 - c.R, 255 - c.G, 255 - c.B);
 			}
-			System.Drawing.Brush brush = new SolidBrush(c);
+			using System.Drawing.Brush brush = new SolidBrush(c);
 			e.Graphics.FillRectangle(brush, e.Bounds);
-			Brush textbrush = new SolidBrush(e.ForeColor);
+			using Brush textbrush = new SolidBrush(e.ForeColor);
 			e.Graphics.DrawString(lbHeadstages.Items[e.Index].ToString(), e.Font, textbrush, e.Bounds, StringFormat.GenericDefault);
 		}
 
