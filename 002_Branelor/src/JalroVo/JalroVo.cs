@@ -85,8 +85,12 @@ namespace JalroVo
         /// </summary>
         private void updateHandler_UpdateEvent()
         {
+            // In automatic mode OK keeps its state, so it stays enabled once the updates have run.
+            bool okEnabled = this.btOk.Enabled;
             updateHandler.UpdateDictionary();
             SetFirmwares();
+            if (automatic)
+                this.btOk.Enabled = okEnabled;
         }
 
         public void SetAutomatic()
@@ -115,20 +119,20 @@ namespace JalroVo
             if (firmwareDictionary.Count > 0)
             {
                 // Row 0 always uses the designer controls. When the entry count changes, only the
-                // copied rows 1..n-1 are removed from the group box, and then the array is
-                // rebuilt.
+                // copied rows 1..n-1 are disposed, which removes them from the group box, and then
+                // the array is rebuilt.
                 if (firmwareLines != null && firmwareLines.Length != firmwareDictionary.Count)
                 {
                     //Platzhalter entfernen
                     for (int pos = 1; pos < firmwareLines.Length; pos++)
                     {
                         FirmwareEntryLine line = firmwareLines[pos];
-                        gbFirmwareVersions.Controls.Remove(line.lbDestination);
-                        gbFirmwareVersions.Controls.Remove(line.lbCurrentVersion);
-                        gbFirmwareVersions.Controls.Remove(line.lbNew);
-                        gbFirmwareVersions.Controls.Remove(line.lbNewVersion);
-                        gbFirmwareVersions.Controls.Remove(line.btUpdate);
-                        gbFirmwareVersions.Controls.Remove(line.lbUpdateStatus);
+                        line.lbDestination.Dispose();
+                        line.lbCurrentVersion.Dispose();
+                        line.lbNew.Dispose();
+                        line.lbNewVersion.Dispose();
+                        line.btUpdate.Dispose();
+                        line.lbUpdateStatus.Dispose();
                     }
                     firmwareLines = null;
                 }
@@ -201,6 +205,7 @@ namespace JalroVo
                     else
                     {
                         line.lbNew.Text = "New:";
+                        line.lbNewVersion.Visible = true;
                         line.lbNewVersion.Text = DriverVersionNet.FormatVersion(entry.fileversion);
                         line.lbNewVersion.BackColor = color;
                     }
@@ -274,8 +279,11 @@ namespace JalroVo
 
         private void btUpdate_Click(object sender, EventArgs e)
         {
-            // OK is disabled during the flash; SetFirmwares enables it again in manual mode.
+            // OK and every row's Update button are disabled during the flash, because the progress
+            // callbacks pump messages; SetFirmwares enables them again in manual mode.
             btOk.Enabled = false;
+            foreach (FirmwareEntryLine line in firmwareLines)
+                line.btUpdate.Enabled = false;
             FirmwareEntry entry = (FirmwareEntry)((Button)sender).Tag;
             UpdateFirmware(entry);
             // The progress bar is reset and versions are reread, so the row shows the new
@@ -598,6 +606,9 @@ namespace JalroVo
             {
                 this.components.Dispose();
             }
+            // A disposed dialog no longer follows the handler's device events.
+            if (disposing)
+                updateHandler.UpdateEvent -= updateHandler_UpdateEvent;
             base.Dispose(disposing);
         }
     }

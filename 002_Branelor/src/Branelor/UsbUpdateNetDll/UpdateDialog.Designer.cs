@@ -16,6 +16,9 @@ namespace Branelor.UsbUpdateNetDll
             {
                 components.Dispose();
             }
+            // A disposed dialog no longer follows the handler's device events.
+            if (disposing)
+                updateHandler.UpdateEvent -= updateHandler_UpdateEvent;
             base.Dispose(disposing);
         }
 

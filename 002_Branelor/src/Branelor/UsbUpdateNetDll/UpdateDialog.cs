@@ -36,9 +36,13 @@ namespace Branelor.UsbUpdateNetDll
 
         private void updateHandler_UpdateEvent()
         {
-            // The dictionary is reloaded before the rows are redrawn from it.
+            // The dictionary is reloaded before the rows are redrawn from it. In automatic mode OK
+            // keeps its state, so it stays enabled once the updates have run.
+            bool okEnabled = btOk.Enabled;
             updateHandler.UpdateDictionary();
             SetFirmwares();
+            if (automatic)
+                btOk.Enabled = okEnabled;
         }
 
         public void SetAutomatic()
@@ -71,18 +75,19 @@ namespace Branelor.UsbUpdateNetDll
             if (structDic.ShowCount>0)
             { 
                 // Row 0 is the designer's own controls and is never removed, so removal starts at
-                // 1. Rows are rebuilt only when the shown count changes.
+                // 1. Rows are rebuilt only when the shown count changes. Disposing a copied control
+                // also removes it from the group box.
                 if ((firmwareLines!=null) && ((firmwareLines.Length != structDic.ShowCount) ))
                 {
                     for (int i = 1; i < firmwareLines.Length; i++)
                     {
                         FirmwareEntryLine fw = firmwareLines[i];
-                        gbFirmwareVersions.Controls.Remove(fw.lbDestination);
-                        gbFirmwareVersions.Controls.Remove(fw.lbCurrentVersion);
-                        gbFirmwareVersions.Controls.Remove(fw.lbNew);
-                        gbFirmwareVersions.Controls.Remove(fw.lbNewVersion);
-                        gbFirmwareVersions.Controls.Remove(fw.btUpdate);
-                        gbFirmwareVersions.Controls.Remove(fw.lbUpdateStatus);
+                        fw.lbDestination.Dispose();
+                        fw.lbCurrentVersion.Dispose();
+                        fw.lbNew.Dispose();
+                        fw.lbNewVersion.Dispose();
+                        fw.btUpdate.Dispose();
+                        fw.lbUpdateStatus.Dispose();
                     }
                     firmwareLines = null;
                 }
