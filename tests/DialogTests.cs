@@ -6,8 +6,7 @@ using static PeltaTix.Tests.TestSupport;
 namespace PeltaTix.Tests
 {
     /// <summary>
-    /// The settings dialogs opened from the main window (P7, P10, P12, P13, P20) and the charts,
-    /// then the rules they rest on.
+    /// The settings dialogs opened from the main window, and the charts.
     /// </summary>
     public class DialogTests
     {
@@ -69,7 +68,7 @@ namespace PeltaTix.Tests
         private static void Ok(Form dialog) => Get<Button>(dialog, "btnOK").PerformClick();
 
         [Fact]
-        public void P7_SwitchingToCurrentWithDataGoesBackOnCancelAndScalesOnKeep()
+        public void SwitchingToCurrentWithDataGoesBackOnCancelAndScalesOnKeep()
         {
             using var form = StartForm1();
             var channel = Pattern(Data(form).ChannelData[0], (5, 0, 1));
@@ -94,7 +93,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P7_ScaleFactorIsToValueOverFromValueInBothDirections()
+        public void ScaleFactorIsToValueOverFromValueInBothDirections()
         {
             using var form = StartForm1();
             var channel = Pattern(Data(form).ChannelData[0], (6, 0, 1), (2, 1, 1));
@@ -127,7 +126,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P7_ClearEmptiesThePatternAndAnEmptyPatternSwitchesWithoutAsking()
+        public void ClearEmptiesThePatternAndAnEmptyPatternSwitchesWithoutAsking()
         {
             using var form = StartForm1();
             Pattern(Data(form).ChannelData[0], (5, 0, 1));
@@ -153,7 +152,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P10_AutoSyncMakesTheSyncOutputFollowChannel1AndLocksIt()
+        public void AutoSyncMakesTheSyncOutputFollowChannel1AndLocksIt()
         {
             using var form = StartForm1();
             Pattern(Data(form).ChannelData[0], (0, 0, 1), (5, 0, 2));
@@ -180,7 +179,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P10_AutoSyncMapCoversOnlyTheDevicesChannelsAndSyncOutputs()
+        public void AutoSyncMapCoversOnlyTheDevicesChannelsAndSyncOutputs()
         {
             using var form = StartForm1();
             Answer<UpdateDialog>(d => d.Close());
@@ -208,7 +207,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P12_AmplitudeScalesTheChannelsAndSwitchesTheMode()
+        public void AmplitudeScalesTheChannelsAndSwitchesTheMode()
         {
             using var form = StartForm1();
             var channel = Pattern(Data(form).ChannelData[0], (4, 0, 1));
@@ -230,7 +229,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P13_FilterAmplifierIsOfferedForTheFaStgAndSendsGainAndMeasurement()
+        public void FilterAmplifierIsOfferedForTheFaStgAndSendsGainAndMeasurement()
         {
             using var form = StartForm1();
             var menu = Get<ToolStripMenuItem>(form, "filterAmplifierControlToolStripMenuItem");
@@ -258,7 +257,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P20_AboutShowsVersionAndCopyright()
+        public void AboutShowsVersionAndCopyright()
         {
             using var form = StartForm1();
             string version = null, copyright = null;

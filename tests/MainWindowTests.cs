@@ -181,8 +181,7 @@ namespace PeltaTix.Tests
             foreach (var file in new[] { first, second })
             {
                 File.WriteAllText(file, Newtonsoft.Json.JsonConvert.SerializeObject(new StmFileData()));
-                var column = (BrightIdeasSoftware.OLVColumn)list.AllColumns[1];
-                column.AspectPutter(list.GetModelObject(list.GetItemCount() - 1), file);
+                list.AllColumns[1].AspectPutter(list.GetModelObject(list.GetItemCount() - 1), file);
             }
             var saved = TempFile("list.bat3");
 

@@ -7,7 +7,7 @@ using D = PeltaTix.DurationUnitEnum;
 namespace PeltaTix.Tests
 {
     /// <summary>
-    /// The jobs that run through the pattern model (P3-P6, P11, P14-P17), then the rules they rest on.
+    /// The jobs that run through the pattern model, then the rules they rest on.
     /// </summary>
     public class PatternTests
     {
@@ -102,7 +102,7 @@ namespace PeltaTix.Tests
             string.Join(",", channel.MakeDataPointsFromGrid(false).Select(p => Math.Round(p.Amplitude) + ":" + p.Duration));
 
         [Fact]
-        public void P3_EditingTheGridTypesValuesUnitsTimesPulseFormsAndGroups()
+        public void EditingTheGridTypesValuesUnitsTimesPulseFormsAndGroups()
         {
             using var form = StartForm1();
             var grid = Grid(form);
@@ -150,7 +150,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P4_CutCopyPasteAndDeleteRowsThroughTheEditMenu()
+        public void CutCopyPasteAndDeleteRowsThroughTheEditMenu()
         {
             using var form = StartForm1();
             var grid = Grid(form);
@@ -191,7 +191,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P5_NewSaveAsRecentFilesOpenAndLoadFailed()
+        public void NewSaveAsRecentFilesOpenAndLoadFailed()
         {
             using var form = StartForm1();
             Type(Grid(form), 0, "AmplitudeValue0", "3");
@@ -223,7 +223,7 @@ namespace PeltaTix.Tests
         [Theory]
         [InlineData(258, 5000)]
         [InlineData(259, 5)]
-        public void P5_CurrentModeFilesOlderThan259GetTheirUnitsRaised(int version, int nA)
+        public void CurrentModeFilesOlderThan259GetTheirUnitsRaised(int version, int nA)
         {
             using var form = StartForm1();
             var old = new StmFileData { OutputMode = OutputModeEnum.CurrentMode, SerializeVersion = version };
@@ -237,7 +237,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P6_ImportAsciiWithoutHeaderThroughThePreviewDialog()
+        public void ImportAsciiWithoutHeaderThroughThePreviewDialog()
         {
             using var form = StartForm1();
             var channel = Data(form).ChannelData[1];
@@ -256,7 +256,7 @@ namespace PeltaTix.Tests
 
             Click(form, "importASCIIToolStripMenuItem");
 
-            // The imported rows replace the old ones, and the window takes the file's current mode.
+            // The imported rows replace the old ones, and the window takes the import's output mode, Current.
             Assert.Equal("-400:3000,600:1000", Points(channel));
             Assert.True(channel.PatternRows[2].IsEmpty());
             Assert.False(Data(form).ChannelData[0].HasData());
@@ -269,7 +269,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P6_ExportedAsciiImportsBackToTheSamePattern()
+        public void ExportedAsciiImportsBackToTheSamePattern()
         {
             using var form = StartForm1();
             var source = new StmFileData { OutputMode = OutputModeEnum.CurrentMode };
@@ -298,7 +298,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P11_CloneChannelsCopiesChannel1AndMakesTheOthersReadOnly()
+        public void CloneChannelsCopiesChannel1AndMakesTheOthersReadOnly()
         {
             using var form = StartForm1();
             var grid = Grid(form);
@@ -330,7 +330,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P14_DisableAutocalibrationReachesTheStg()
+        public void DisableAutocalibrationReachesTheStg()
         {
             using var form = StartForm1();
             Connect(form, Stg3008);
@@ -349,7 +349,7 @@ namespace PeltaTix.Tests
         [InlineData("rbFileModeStandard", 1, null)]
         [InlineData("rbFileModeMultiFile", 8, Stg200xMultiFileSubmodeEnumNet.Stg200xMfsmMultiple)]
         [InlineData("rbFileModeExtendedMultiFile", 256, Stg200xMultiFileSubmodeEnumNet.Stg200xMfsmSeries)]
-        public void P15_DownloadStartStopInEachFileMode(string fileMode, int segments, Stg200xMultiFileSubmodeEnumNet? submode)
+        public void DownloadStartStopInEachFileMode(string fileMode, int segments, Stg200xMultiFileSubmodeEnumNet? submode)
         {
             using var form = StartForm1();
             var first = WritePattern("first.stm3", (1, 1000), (2, 500), (0, 500));
@@ -380,7 +380,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P16_DarkModeReachesTheStg()
+        public void DarkModeReachesTheStg()
         {
             using var form = StartForm1();
             Connect(form, Stg3008);
@@ -393,7 +393,7 @@ namespace PeltaTix.Tests
         }
 
         [Fact]
-        public void P17_BatchModeDownloadsAndPlaysEachFileInTurn()
+        public void BatchModeDownloadsAndPlaysEachFileInTurn()
         {
             using var form = StartForm1();
             var first = WritePattern("first.stm3", (1, 1000));
