@@ -1,471 +1,254 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Globalization;
-using System.Windows.Forms;
-using BrightIdeasSoftware;
-
-namespace PeltaTix;
-
-public partial class ImportSettings : Form
+#nullable disable
+namespace PeltaTix
 {
-    private enum EnKeys
+    partial class ImportSettings
     {
-        Value,
-        Time,
-        Repeat,
-        Pulse,
-        AbsoluteTime
-    }
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
 
-    private readonly StmFileData stmFileData;
-
-    internal bool ValidHeaderFound;
-    internal int NumChannels;
-    internal OutputModeEnum OutputMode;
-    internal int DataFormat;
-    internal int FirstRow;
-    internal decimal Amplification;
-
-    private int activeCannel = -1;
-
-    private readonly Dictionary<int, List<DataFileLine>>
-        dataFileDictionary = [];
-
-    private readonly TextBox tbDataFormat = new();
-    private readonly TextBox tbOutputMode = new();
-    private readonly TextBox tbSourceChannel = new();
-    private readonly TextBox tbImportIntoChannel = new();
-
-    private const int McRackFormat = 5;
-
-    private static readonly EnKeys[][] HeadersForFormat =
-    [
-        [EnKeys.Value, EnKeys.Time, EnKeys.Value, EnKeys.Time],
-        [EnKeys.Value, EnKeys.Time, EnKeys.Value, EnKeys.Time, EnKeys.Repeat],
-        [EnKeys.Value, EnKeys.Time, EnKeys.Value, EnKeys.Time, EnKeys.Value, EnKeys.Time, EnKeys.Repeat],
-        [EnKeys.Value, EnKeys.Time],
-        [EnKeys.Pulse, EnKeys.Value, EnKeys.Value, EnKeys.Time],
-        [EnKeys.AbsoluteTime, EnKeys.Value]
-    ];
-
-    public ImportSettings(StmFileData stmFileData)
-    {
-        InitializeComponent();
-        this.stmFileData = stmFileData;
-
-        for (var i = 0; i < HeadersForFormat.Length; i++)
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
         {
-            var item = "Format type " + (i + 1) + ":";
-            item = HeadersForFormat[i].Aggregate(item, (current, header) => current + (" " + header));
-            cbDataFormat.Items.Add(item);
-        }
-
-        foreach (OutputModeEnum outputMode in Enum.GetValues(typeof(OutputModeEnum)))
-            cbOutputMode.Items.Add(outputMode);
-
-        foreach (var channel in stmFileData.ChannelData)
-        {
-            var item = new ComboBoxItem(channel, channel.Name);
-            cbImportIntoChannel.Items.Add(item);
-        }
-
-        foreach (var channel in stmFileData.SyncoutData)
-        {
-            var item = new ComboBoxItem(channel, channel.Name);
-            cbImportIntoChannel.Items.Add(item);
-        }
-    }
-
-    public void AddChannel(int channelNumber)
-    {
-        dataFileDictionary.Add(channelNumber, []);
-        activeCannel = channelNumber;
-    }
-
-    public bool CheckHeaderRow(string[] tokens, out string error)
-    {
-        error = string.Empty;
-
-        if (tokens.Length != HeadersForFormat[DataFormat].Length)
-        {
-            error = "Wrong number of header items for specified format";
-            return false;
-        }
-
-        for (var index = 0; index < tokens.Length; index++)
-        {
-            if (string.Compare(tokens[index], HeadersForFormat[DataFormat][index].ToString(), StringComparison.InvariantCultureIgnoreCase) != 0)
+            if (disposing && (components != null))
             {
-                error = "Incorrect header item '" + tokens[index] + "'";
-                return false;
+                components.Dispose();
             }
+            base.Dispose(disposing);
         }
 
-        return true;
-    }
+        #region Windows Form Designer generated code
 
-    public bool AddDataFileLine(int lineNumer, string[] tokens, bool checkLength, out string error)
-    {
-        error = string.Empty;
-        if (checkLength && tokens.Length != HeadersForFormat[DataFormat].Length)
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
         {
-            error = "Wrong number of data items for specified format";
-            return false;
+            this.label1 = new System.Windows.Forms.Label();
+            this.cbDataFormat = new System.Windows.Forms.ComboBox();
+            this.label2 = new System.Windows.Forms.Label();
+            this.btnOK = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.cbOutputMode = new System.Windows.Forms.ComboBox();
+            this.label3 = new System.Windows.Forms.Label();
+            this.olvImportPreview = new BrightIdeasSoftware.ObjectListView();
+            this.cbImportIntoChannel = new System.Windows.Forms.ComboBox();
+            this.label4 = new System.Windows.Forms.Label();
+            this.cbSourceChannel = new System.Windows.Forms.ComboBox();
+            this.label5 = new System.Windows.Forms.Label();
+            this.tbAmplification = new System.Windows.Forms.TextBox();
+            this.tbFirstRow = new System.Windows.Forms.TextBox();
+            this.lblFirstRow = new System.Windows.Forms.Label();
+            ((System.ComponentModel.ISupportInitialize)(this.olvImportPreview)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // label1
+            // 
+            this.label1.AutoSize = true;
+            this.label1.Location = new System.Drawing.Point(51, 58);
+            this.label1.Name = "label1";
+            this.label1.Size = new System.Drawing.Size(48, 15);
+            this.label1.TabIndex = 0;
+            this.label1.Text = "Format:";
+            // 
+            // cbDataFormat
+            // 
+            this.cbDataFormat.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbDataFormat.FormattingEnabled = true;
+            this.cbDataFormat.Location = new System.Drawing.Point(152, 55);
+            this.cbDataFormat.Name = "cbDataFormat";
+            this.cbDataFormat.Size = new System.Drawing.Size(402, 23);
+            this.cbDataFormat.TabIndex = 1;
+            this.cbDataFormat.SelectedIndexChanged += new System.EventHandler(this.cbDataFormat_SelectedIndexChanged);
+            // 
+            // label2
+            // 
+            this.label2.AutoSize = true;
+            this.label2.Location = new System.Drawing.Point(51, 145);
+            this.label2.Name = "label2";
+            this.label2.Size = new System.Drawing.Size(82, 15);
+            this.label2.TabIndex = 2;
+            this.label2.Text = "Amplification:";
+            // 
+            // btnOK
+            // 
+            this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.btnOK.Location = new System.Drawing.Point(632, 449);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(75, 23);
+            this.btnOK.TabIndex = 3;
+            this.btnOK.Text = "OK";
+            this.btnOK.UseVisualStyleBackColor = true;
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancel.Location = new System.Drawing.Point(713, 449);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(75, 23);
+            this.btnCancel.TabIndex = 4;
+            this.btnCancel.Text = "Cancel";
+            this.btnCancel.UseVisualStyleBackColor = true;
+            // 
+            // cbOutputMode
+            // 
+            this.cbOutputMode.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbOutputMode.FormattingEnabled = true;
+            this.cbOutputMode.Location = new System.Drawing.Point(152, 84);
+            this.cbOutputMode.Name = "cbOutputMode";
+            this.cbOutputMode.Size = new System.Drawing.Size(402, 23);
+            this.cbOutputMode.TabIndex = 6;
+            this.cbOutputMode.SelectedIndexChanged += new System.EventHandler(this.cbOutputMode_SelectedIndexChanged);
+            // 
+            // label3
+            // 
+            this.label3.AutoSize = true;
+            this.label3.Location = new System.Drawing.Point(51, 87);
+            this.label3.Name = "label3";
+            this.label3.Size = new System.Drawing.Size(82, 15);
+            this.label3.TabIndex = 5;
+            this.label3.Text = "Output Mode:";
+            // 
+            // olvImportPreview
+            // 
+            this.olvImportPreview.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            this.olvImportPreview.CellEditUseWholeCell = false;
+            this.olvImportPreview.Location = new System.Drawing.Point(12, 184);
+            this.olvImportPreview.Name = "olvImportPreview";
+            this.olvImportPreview.Size = new System.Drawing.Size(776, 259);
+            this.olvImportPreview.TabIndex = 7;
+            this.olvImportPreview.View = System.Windows.Forms.View.Details;
+            // 
+            // cbImportIntoChannel
+            // 
+            this.cbImportIntoChannel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbImportIntoChannel.FormattingEnabled = true;
+            this.cbImportIntoChannel.Location = new System.Drawing.Point(418, 113);
+            this.cbImportIntoChannel.Name = "cbImportIntoChannel";
+            this.cbImportIntoChannel.Size = new System.Drawing.Size(136, 23);
+            this.cbImportIntoChannel.TabIndex = 9;
+            // 
+            // label4
+            // 
+            this.label4.AutoSize = true;
+            this.label4.Location = new System.Drawing.Point(51, 116);
+            this.label4.Name = "label4";
+            this.label4.Size = new System.Drawing.Size(54, 15);
+            this.label4.TabIndex = 8;
+            this.label4.Text = "Channel:";
+            // 
+            // cbSourceChannel
+            // 
+            this.cbSourceChannel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbSourceChannel.FormattingEnabled = true;
+            this.cbSourceChannel.Location = new System.Drawing.Point(152, 113);
+            this.cbSourceChannel.Name = "cbSourceChannel";
+            this.cbSourceChannel.Size = new System.Drawing.Size(139, 23);
+            this.cbSourceChannel.TabIndex = 10;
+            this.cbSourceChannel.SelectedIndexChanged += new System.EventHandler(this.cbSourceChannel_SelectedIndexChanged);
+            // 
+            // label5
+            // 
+            this.label5.AutoSize = true;
+            this.label5.Location = new System.Drawing.Point(319, 116);
+            this.label5.Name = "label5";
+            this.label5.Size = new System.Drawing.Size(70, 15);
+            this.label5.TabIndex = 11;
+            this.label5.Text = "Import into:";
+            // 
+            // tbAmplification
+            // 
+            this.tbAmplification.Location = new System.Drawing.Point(152, 142);
+            this.tbAmplification.Name = "tbAmplification";
+            this.tbAmplification.Size = new System.Drawing.Size(139, 23);
+            this.tbAmplification.TabIndex = 12;
+            this.tbAmplification.TextChanged += new System.EventHandler(this.tbAmplification_TextChanged);
+            // 
+            // tbFirstRow
+            // 
+            this.tbFirstRow.Location = new System.Drawing.Point(418, 142);
+            this.tbFirstRow.Name = "tbFirstRow";
+            this.tbFirstRow.Size = new System.Drawing.Size(136, 23);
+            this.tbFirstRow.TabIndex = 14;
+            this.tbFirstRow.TextChanged += new System.EventHandler(this.tbFirstRow_TextChanged);
+            // 
+            // lblFirstRow
+            // 
+            this.lblFirstRow.AutoSize = true;
+            this.lblFirstRow.Location = new System.Drawing.Point(319, 145);
+            this.lblFirstRow.Name = "lblFirstRow";
+            this.lblFirstRow.Size = new System.Drawing.Size(57, 15);
+            this.lblFirstRow.TabIndex = 13;
+            this.lblFirstRow.Text = "First Line:";
+            // 
+            // ImportSettings
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(800, 484);
+            this.Controls.Add(this.tbFirstRow);
+            this.Controls.Add(this.lblFirstRow);
+            this.Controls.Add(this.tbAmplification);
+            this.Controls.Add(this.label5);
+            this.Controls.Add(this.cbSourceChannel);
+            this.Controls.Add(this.cbImportIntoChannel);
+            this.Controls.Add(this.label4);
+            this.Controls.Add(this.olvImportPreview);
+            this.Controls.Add(this.cbOutputMode);
+            this.Controls.Add(this.label3);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.cbDataFormat);
+            this.Controls.Add(this.label1);
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "ImportSettings";
+            this.ShowIcon = false;
+            this.ShowInTaskbar = false;
+            this.Text = "Import Preview";
+            this.Load += new System.EventHandler(this.ImportSettings_Load);
+            ((System.ComponentModel.ISupportInitialize)(this.olvImportPreview)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
         }
+        #endregion
 
-        if (checkLength && activeCannel < 0)
-        {
-            error = "Invalid Channel number";
-            return false;
-        }
-
-        dataFileDictionary[activeCannel].Add(new DataFileLine(lineNumer, tokens));
-        return true;
-    }
-
-    public StmFileData Import()
-    {
-        stmFileData.OutputMode = OutputMode;
-
-        foreach (var (channelNumber, data) in dataFileDictionary)
-        {
-            var activeChannel = GetChannelOrSyncoutData(channelNumber);
-            if (activeChannel != null)
-            {
-                ImportLines(stmFileData, activeChannel, data);
-            }
-        }
-
-        return stmFileData;
-    }
-
-    private ChannelOrSyncoutData? GetChannelOrSyncoutData(int channelNumber)
-    {
-        if (channelNumber < 0)
-        {
-            if (channelNumber == -1)
-            {
-                return (cbImportIntoChannel.SelectedItem as ComboBoxItem)?.Key as ChannelOrSyncoutData;
-            }
-        }
-        else if (channelNumber < NumChannels)
-        {
-            if (channelNumber < 8)
-            {
-                return stmFileData.ChannelData[channelNumber];
-            }
-        }
-        else
-        {
-            channelNumber -= NumChannels;
-            if (channelNumber < 8)
-            {
-                return stmFileData.SyncoutData[channelNumber];
-            }
-        }
-
-        return null;
-    }
-
-    private void ImportLines(StmFileData stmFileData, ChannelOrSyncoutData activeChannel, IReadOnlyList<DataFileLine> dataFileLines)
-    {
-        var patternRowCount = 0;
-        var absoluteTime = 0m;
-        // The imported rows replace the channel's rows, starting from one empty row.
-        activeChannel.PatternRows.Clear();
-        activeChannel.PatternRows.Add(new PatternRow(activeChannel));
-        foreach (var item in dataFileLines)
-        {
-            if (item.LineNumber < FirstRow)
-                continue;
-
-            var amplitudeCounter = 0;
-            var repeatCounter = 0;
-            var timeCounter = 0;
-
-            var tokens = item.Tokens;
-
-            var timeMultiplier = DataFormat == McRackFormat ? 1_000_000m : 1m;
-            var amplitudeMultiplier = DataFormat == McRackFormat ? 1m : 1000m;
-
-            for (var index = 0; index < tokens.Length; index++)
-            {
-                decimal.TryParse(tokens[index], NumberStyles.Float, NumberFormatInfo.InvariantInfo, out var decimalValue);
-                switch (HeadersForFormat[DataFormat][index])
-                {
-                    case EnKeys.Value:
-                        if (repeatCounter > 0)
-                        {
-                            repeatCounter--;
-                            continue;
-                        }
-
-                        activeChannel.PatternRows[patternRowCount].SetAmplitudeInnAuV(amplitudeCounter++, decimalValue * Amplification * amplitudeMultiplier, OutputMode);
-                        break;
-                    case EnKeys.Time:
-                        activeChannel.PatternRows[patternRowCount].SetDurationInus(timeCounter++, decimalValue * timeMultiplier);
-                        break;
-                    case EnKeys.AbsoluteTime:
-                        activeChannel.PatternRows[patternRowCount].SetDurationInus(timeCounter++, (decimalValue - absoluteTime) * timeMultiplier);
-                        absoluteTime = decimalValue;
-                        break;
-                    case EnKeys.Repeat:
-                        activeChannel.PatternRows[patternRowCount].RowRepeat = (int)decimalValue;
-                        break;
-                    case EnKeys.Pulse:
-                        switch ((int)decimalValue)
-                        {
-                            case 1:
-                                activeChannel.PatternRows[patternRowCount].PulseForm = PulseFormEnum.Ramp;
-                                break;
-                            case 2:
-                                activeChannel.PatternRows[patternRowCount].PulseForm = PulseFormEnum.Sine;
-                                repeatCounter = 1;
-                                break;
-                            default:
-                                activeChannel.PatternRows[patternRowCount].PulseForm = PulseFormEnum.Rectangular;
-                                repeatCounter = 1;
-                                break;
-                        }
-
-                        break;
-                    default:
-                        throw new ArgumentOutOfRangeException();
-                }
-            }
-
-            patternRowCount++;
-
-            if (activeChannel.PatternRows.Count == patternRowCount)
-            {
-                activeChannel.PatternRows.Add(new PatternRow(activeChannel));
-            }
-        }
-    }
-
-    private void ImportSettings_Load(object sender, EventArgs e)
-    {
-        foreach (var item in dataFileDictionary)
-        {
-            var comboBoxItem = new ComboBoxItem(item.Key, "Channel " + (item.Key + 1));
-            cbSourceChannel.Items.Add(comboBoxItem);
-        }
-
-        tbAmplification.Text = "1";
-        tbFirstRow.Text = "1";
-
-        if (ValidHeaderFound)
-        {
-            cbDataFormat.Visible = false;
-            cbOutputMode.Visible = false;
-            cbImportIntoChannel.Visible = false;
-            lblFirstRow.Visible = false;
-            tbFirstRow.Visible = false;
-
-            tbDataFormat.Location = LocationWithOffset(cbDataFormat.Location);
-            tbDataFormat.Margin = cbDataFormat.Margin;
-            tbDataFormat.Name = "tbDataFormast";
-            tbDataFormat.Size = cbDataFormat.Size + new System.Drawing.Size(2, 2);
-            tbDataFormat.TextAlign = HorizontalAlignment.Left;
-            tbDataFormat.Text = cbDataFormat.Items[DataFormat]?.ToString();
-            tbDataFormat.ReadOnly = true;
-            tbDataFormat.Visible = true;
-            Controls.Add(tbDataFormat);
-
-
-            tbOutputMode.Location = LocationWithOffset(cbOutputMode.Location);
-            tbOutputMode.Margin = cbOutputMode.Margin;
-            tbOutputMode.Name = nameof(tbOutputMode);
-            tbOutputMode.Size = cbOutputMode.Size + new System.Drawing.Size(2, 2);
-            tbOutputMode.TextAlign = HorizontalAlignment.Left;
-            tbOutputMode.Text = cbOutputMode.Items[(int)OutputMode]?.ToString();
-            tbOutputMode.ReadOnly = true;
-            tbOutputMode.Visible = true;
-            Controls.Add(tbOutputMode);
-
-            tbImportIntoChannel.Location = LocationWithOffset(cbImportIntoChannel.Location);
-            tbImportIntoChannel.Margin = cbImportIntoChannel.Margin;
-            tbImportIntoChannel.Name = nameof(tbImportIntoChannel);
-            tbImportIntoChannel.Size = cbImportIntoChannel.Size + new System.Drawing.Size(2, 2);
-            tbImportIntoChannel.TextAlign = HorizontalAlignment.Left;
-            tbImportIntoChannel.ReadOnly = true;
-            tbImportIntoChannel.Visible = true;
-            Controls.Add(tbImportIntoChannel);
-
-            cbSourceChannel.SelectedIndex = 0;
-        }
-        else
-        {
-            cbSourceChannel.Visible = false;
-            tbSourceChannel.Location = LocationWithOffset(cbSourceChannel.Location);
-            tbSourceChannel.Margin = cbSourceChannel.Margin;
-            tbSourceChannel.Name = nameof(tbSourceChannel);
-            tbSourceChannel.Size = cbSourceChannel.Size + new System.Drawing.Size(2, 2);
-            tbSourceChannel.TextAlign = HorizontalAlignment.Left;
-            tbSourceChannel.Text = "All Data";
-            tbSourceChannel.ReadOnly = true;
-            tbSourceChannel.Visible = true;
-            Controls.Add(tbSourceChannel);
-
-            cbDataFormat.SelectedIndex = McRackFormat;
-            cbOutputMode.SelectedIndex = 0;
-            cbImportIntoChannel.SelectedIndex = 0;
-        }
-
-        InitOlv();
-
-        return;
-
-        static System.Drawing.Point LocationWithOffset(System.Drawing.Point point)
-        {
-            point.Offset(-1, -1);
-            return point;
-        }
-    }
-
-    private void InitOlv()
-    {
-        olvImportPreview.ShowGroups = false;
-        olvImportPreview.GridLines = true;
-        olvImportPreview.OwnerDraw = true;
-        olvImportPreview.UseCellFormatEvents = true;
-        olvImportPreview.RowHeight = olvImportPreview.Font.Height + 5;
-        olvImportPreview.FormatRow += (_, e) =>
-        {
-            if (((DataFileLine)e.Model).LineNumber < FirstRow)
-                e.Item.BackColor = Color.Lavender;
-        };
-
-        Rebuildcolumns();
-    }
-
-    private void Rebuildcolumns()
-    {
-        var lineNumberColumn = new OLVColumn
-        {
-            Name = nameof(DataFileLine.LineNumber),
-            AspectName = nameof(DataFileLine.LineNumber),
-            Text = "Line",
-            IsVisible = true,
-            IsEditable = false
-        };
-
-        olvImportPreview.AllColumns.Clear();
-        olvImportPreview.AllColumns.Add(lineNumberColumn);
-
-        for (var i = 0; i < HeadersForFormat[DataFormat].Length; i++)
-        {
-            var index = i;
-            var header = HeadersForFormat[DataFormat][index];
-
-            var units = new[] { "", "m", "µ", "n" };
-            string unit;
-            int factor;
-
-            switch (header)
-            {
-                case EnKeys.Value:
-                    unit = OutputMode == OutputModeEnum.VoltageMode ? "V" : "A";
-
-                    factor = OutputMode == OutputModeEnum.VoltageMode ? 1 : 2;
-                    factor = DataFormat == McRackFormat ? factor + 1 : factor;
-                    break;
-                case EnKeys.Time:
-                    unit = "s";
-
-                    factor = DataFormat == McRackFormat ? 0 : 2;
-                    break;
-                default:
-                    unit = string.Empty;
-                    factor = -1;
-                    break;
-            }
-
-            var newColumn = new OLVColumn
-            {
-                Name = string.Empty,
-                AspectGetter = (rowObject) =>
-                {
-                    var line = (DataFileLine)rowObject;
-                    if (index >= line.Tokens.Length)
-                        return null;
-
-                    if (HeadersForFormat[DataFormat][index] == EnKeys.Value &&
-                         decimal.TryParse(line.Tokens[index], NumberStyles.Float, NumberFormatInfo.InvariantInfo, out var value))
-                    {
-                        return value * Amplification;
-                    }
-
-                    return line.Tokens[index];
-                },
-                Text = header + (factor >= 0 ? " [" + units[factor] + unit + "]" : string.Empty),
-                Width = ScaleForm.ScaleWidth(100),
-                IsVisible = true,
-                IsEditable = false
-            };
-
-            olvImportPreview.AllColumns.Add(newColumn);
-        }
-
-        var headerStyle = new HeaderFormatStyle();
-        headerStyle.SetBackColor(Color.WhiteSmoke);
-        headerStyle.SetForeColor(Color.Black);
-
-        foreach (var column in olvImportPreview.AllColumns)
-        {
-            column.MinimumWidth = column.Width;
-            column.MaximumWidth = column.Width;
-            column.Sortable = false;
-            column.HeaderFormatStyle = headerStyle;
-        }
-
-        olvImportPreview.RebuildColumns();
-    }
-
-    private void cbSourceChannel_SelectedIndexChanged(object sender, EventArgs e)
-    {
-        var item = ((ComboBox)sender).SelectedItem as ComboBoxItem ?? throw new InvalidOperationException();
-        olvImportPreview.SetObjects(dataFileDictionary[(int)item.Key]);
-        tbImportIntoChannel.Text = GetChannelOrSyncoutData((int)item.Key)?.Name;
-    }
-
-    private void cbDataFormat_SelectedIndexChanged(object sender, EventArgs e)
-    {
-        DataFormat = ((ComboBox)sender).SelectedIndex;
-        olvImportPreview.SetObjects(null);
-        Rebuildcolumns();
-        olvImportPreview.SetObjects(dataFileDictionary[-1]);
-    }
-
-    private void cbOutputMode_SelectedIndexChanged(object sender, EventArgs e)
-    {
-        OutputMode = (OutputModeEnum)((ComboBox)sender).SelectedIndex;
-        olvImportPreview.SetObjects(null);
-        Rebuildcolumns();
-        olvImportPreview.SetObjects(dataFileDictionary[-1]);
-    }
-
-    private void tbFirstRow_TextChanged(object sender, EventArgs e)
-    {
-        _ = int.TryParse(tbFirstRow.Text, out FirstRow);
-        olvImportPreview.SetObjects(olvImportPreview.Objects);
-    }
-
-    private void tbAmplification_TextChanged(object sender, EventArgs e)
-    {
-        _ = decimal.TryParse(tbAmplification.Text, NumberStyles.Float, NumberFormatInfo.InvariantInfo, out Amplification);
-        olvImportPreview.SetObjects(olvImportPreview.Objects);
-    }
-
-    public class DataFileLine
-    {
-        public int LineNumber;
-        public string[] Tokens;
-
-        internal DataFileLine(int lineNumber, string[] tokens)
-        {
-            LineNumber = lineNumber;
-            Tokens = tokens;
-        }
+        private System.Windows.Forms.Label label1;
+        /// <summary>
+        /// Item order must match HeadersForFormat, because SelectedIndex is stored as DataFormat
+        /// and indexes that table.
+        /// </summary>
+        private System.Windows.Forms.ComboBox cbDataFormat;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Button btnOK;
+        private System.Windows.Forms.Button btnCancel;
+        /// <summary>
+        /// SelectedIndex is cast straight to OutputModeEnum, so items must stay in enum order.
+        /// </summary>
+        private System.Windows.Forms.ComboBox cbOutputMode;
+        private System.Windows.Forms.Label label3;
+        private BrightIdeasSoftware.ObjectListView olvImportPreview;
+        private System.Windows.Forms.ComboBox cbImportIntoChannel;
+        private System.Windows.Forms.Label label4;
+        /// <summary>
+        /// Used only when a valid header is found; otherwise a read-only "All Data" box covers it.
+        /// </summary>
+        private System.Windows.Forms.ComboBox cbSourceChannel;
+        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.TextBox tbAmplification;
+        /// <summary>
+        /// Lines numbered below this are skipped on import and tinted in the preview.
+        /// </summary>
+        private System.Windows.Forms.TextBox tbFirstRow;
+        private System.Windows.Forms.Label lblFirstRow;
     }
 }
