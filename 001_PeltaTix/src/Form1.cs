@@ -90,7 +90,6 @@ namespace PeltaTix
             mruList.FileSelected += MyMruList_FileSelected;
             mruList.ShowFiles();
 
-            baseTitleText = string.Empty;
             // A missing version falls back to 0.0, whose Build is -1, giving "Version 0.0.-1".
             var version = Assembly.GetExecutingAssembly().GetName().Version ?? new Version(0, 0);
             versionString = $"Version {version.Major}.{version.Minor}.{version.Build}";
@@ -763,7 +762,7 @@ namespace PeltaTix
                             // Scaling uses decimal ToValue / FromValue. With the defaults above,
                             // 16000/8000 = 2 when switching to current and 0.5 when switching to
                             // voltage. Only analog channels are scaled.
-                            decimal scalar = (decimal)convertVoltageCurrentMode.ToValue / convertVoltageCurrentMode.FromValue;
+                            decimal scalar = convertVoltageCurrentMode.ToValue / convertVoltageCurrentMode.FromValue;
                             channelData.ScaleAmplitude(scalar, newOutputMode);
                         }
                         UserSettings.OutputMode = stmFileData.OutputMode = newOutputMode;
@@ -1118,7 +1117,7 @@ namespace PeltaTix
             using var file = File.CreateText(filename);
             stmFileData.ProgramVersion = baseTitleText;
             stmFileData.DateAndTime = DateTime.Now;
-            stmFileData.SerializeVersion = 259;
+            stmFileData.SerializeVersion = StmFileData.CurrentSerializeVersion;
             file.WriteLine(JsonConvert.SerializeObject(stmFileData, Formatting.Indented));
             stmFileData.UpdateHashCode();
             SetCurrentFilename(filename);

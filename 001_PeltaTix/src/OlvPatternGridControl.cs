@@ -112,7 +112,7 @@ namespace PeltaTix
                 return ((PatternRow)rowObject).PulseForm;
             };
             pulseColumn.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).PulseForm = (PulseFormEnum)value!;
-            pulseColumn.AspectToStringConverter = new AspectToStringConverterDelegate(GetEnumName);
+            pulseColumn.AspectToStringConverter = GetEnumName;
             pulseColumn.Text = "Pulse";
             pulseColumn.Width = ScaleForm.ScaleWidth(100);
             pulseColumn.IsEditable = true;
@@ -153,9 +153,9 @@ namespace PeltaTix
                     // On a sync output the amplitude holds an off/on state, shown as
                     // DigoutOffOnEnum from the integer part of the value.
                     if (patternRow.ChannelOrSyncoutData.ChannelType == ChannelTypeEnum.Channel)
-                        return ((PatternRow)rowObject).Amplitude[columnIndex];
+                        return patternRow.Amplitude[columnIndex];
                     else
-                        return (DigoutOffOnEnum)(int)((PatternRow)rowObject).Amplitude[columnIndex];
+                        return (DigoutOffOnEnum)(int)patternRow.Amplitude[columnIndex];
                 };
                 amplitudeValueColumn.AspectPutter = (rowObject, value) =>
                 {
@@ -180,7 +180,7 @@ namespace PeltaTix
                 // for the current output mode, and the column has no value until it is called.
                 amplitudeUnitColumn.Name = "AmplitudeUnit" + columnIndex.ToString();
                 amplitudeUnitColumn.Tag = columnIndex;
-                amplitudeUnitColumn.AspectToStringConverter = new AspectToStringConverterDelegate(GetEnumName);
+                amplitudeUnitColumn.AspectToStringConverter = GetEnumName;
                 amplitudeUnitColumn.Text = "";
                 amplitudeUnitColumn.Width = ScaleForm.ScaleWidth(44);
                 amplitudeUnitColumn.IsEditable = true;
@@ -210,7 +210,7 @@ namespace PeltaTix
                 durationUnitColumn.Tag = columnIndex;
                 durationUnitColumn.AspectGetter = (rowObject) => { if (!IsCellDisabled(olvStgPattern.Tag as ChannelOrSyncoutData, (PatternRow)rowObject, durationUnitColumn.Name)) return ((PatternRow)rowObject).DurationUnit[columnIndex]; else return null; };
                 durationUnitColumn.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).DurationUnit[columnIndex] = (DurationUnitEnum)value!;
-                durationUnitColumn.AspectToStringConverter = new AspectToStringConverterDelegate(GetEnumName);
+                durationUnitColumn.AspectToStringConverter = GetEnumName;
                 durationUnitColumn.Text = "";
                 durationUnitColumn.Width = ScaleForm.ScaleWidth(40);
                 durationUnitColumn.IsEditable = true;
@@ -234,7 +234,7 @@ namespace PeltaTix
             rowRepeatColumn.Name = "RowRepeat";
             rowRepeatColumn.AspectName = "RowRepeat";
             // A repeat of 0 shows as an empty cell.
-            rowRepeatColumn.AspectToStringConverter = value => (int)value! == 0 ? string.Empty : (string)value.ToString()!;
+            rowRepeatColumn.AspectToStringConverter = value => (int)value! == 0 ? string.Empty : value.ToString()!;
             rowRepeatColumn.Text = "Row repeat";
             rowRepeatColumn.Width = ScaleForm.ScaleWidth(100);
             rowRepeatColumn.IsEditable = false;
@@ -244,7 +244,7 @@ namespace PeltaTix
             groupRepeatColumn.AspectName = "GroupRepeat";
             // Only positive counts are shown. -1, which marks a row inside a group, and 0 are left
             // empty.
-            groupRepeatColumn.AspectToStringConverter = value => (int)value! > 0 ? (string)value.ToString()! : string.Empty;
+            groupRepeatColumn.AspectToStringConverter = value => (int)value! > 0 ? value.ToString()! : string.Empty;
             groupRepeatColumn.Text = "Group repeat";
             groupRepeatColumn.Width = ScaleForm.ScaleWidth(100);
             groupRepeatColumn.IsEditable = false;
@@ -281,7 +281,7 @@ namespace PeltaTix
             switch (patternGrid.ChannelType)
             {
                 case ChannelTypeEnum.Channel:
-                    ((OLVColumn)olvStgPattern.AllColumns[1]).Text = "Pulse";
+                    olvStgPattern.AllColumns[1].Text = "Pulse";
 
                     foreach (var column in olvStgPattern.AllColumns)
                     {
@@ -289,7 +289,7 @@ namespace PeltaTix
                         {
                             if (column.Name.Contains("AmplitudeValue"))
                             {
-                                ((OLVColumn)column).Text = "value";
+                                column.Text = "value";
                                 column.AspectToStringConverter = value =>
                                 {
                                     if (value == null)
@@ -304,7 +304,7 @@ namespace PeltaTix
                     }
                     break;
                 case ChannelTypeEnum.Sync:
-                    ((OLVColumn)olvStgPattern.AllColumns[1]).Text = "      ";
+                    olvStgPattern.AllColumns[1].Text = "      ";
 
                     foreach (var column in olvStgPattern.AllColumns)
                     {
@@ -312,7 +312,7 @@ namespace PeltaTix
                         {
                             if (column.Name.Contains("AmplitudeValue"))
                             {
-                                ((OLVColumn)column).Text = "state";
+                                column.Text = "state";
                                 // With no converter, the DigoutOffOnEnum state shows by its enum
                                 // name.
                                 column.AspectToStringConverter = null;
@@ -426,8 +426,7 @@ namespace PeltaTix
 
                 foreach (var enumValue in Enum.GetValues(typeof(T)))
                 {
-                    ComboBoxItem comboBoxItem = new ComboBoxItem(enumValue, GetEnumName(enumValue));
-                    comboSource.Add(comboBoxItem);
+                    comboSource.Add(new ComboBoxItem(enumValue, GetEnumName(enumValue)));
                 }
 
                 DataSource = comboSource;
@@ -543,7 +542,7 @@ namespace PeltaTix
             var patternRow = (PatternRow)e.RowObject;
 
             var patternGrid = ((ObjectListView)sender).Tag as ChannelOrSyncoutData;
-            ((sender as ObjectListView)?.Tag as ChannelOrSyncoutData)?.UpdateChannelInfo();
+            patternGrid?.UpdateChannelInfo();
             CellEditFishished?.Invoke();
 
             // Editing the last row so that it is no longer empty appends a new blank row. This

@@ -66,7 +66,7 @@ namespace PeltaTix
             this.tbCurrentRange.Text = FormatText(settings.OutputIsUnipolar, settings.CurrentRangeInNanoAmpere, settings.CurrentResoltionInNanoAmpere, Exponent.Nano, OutputModeEnum.CurrentMode);
             this.tbDacResolution.Text = Form1.UserSettings.DacResolution.ToString() + " Bits";
             // Converts nanoseconds to microseconds, so 20 ns shows as 0.02 μs.
-            this.tbTimeResolution.Text = ((double)(Form1.UserSettings.TimeResolutionInNanoSeconds) / 1000.0).ToString() + " μs";
+            this.tbTimeResolution.Text = (Form1.UserSettings.TimeResolutionInNanoSeconds / 1000.0).ToString() + " μs";
             this.tbChannels.Text = Form1.UserSettings.AnalogChannels.ToString() + " Analog Outputs / " + Form1.UserSettings.SyncOutChannels.ToString() + " Sync Outputs";
             this.tbTrigger.Text = Form1.UserSettings.TriggerInputs.ToString() + " Trigger Inputs";
             

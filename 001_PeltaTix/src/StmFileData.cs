@@ -25,7 +25,7 @@ namespace PeltaTix
         /// </summary>
         public const int CurrentSerializeVersion = 259;
 
-        public int SerializeVersion = 259;
+        public int SerializeVersion = CurrentSerializeVersion;
 
         public string ProgramVersion;
 

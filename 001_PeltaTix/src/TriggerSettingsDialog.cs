@@ -137,8 +137,6 @@ namespace PeltaTix
 
         private void FileModeStandard(StgTriggerSettings stgTriggerSettings)
         {
-            var gbFileModeStandard = gbSettings;
-
             const int labelHight = 23;
             const int labelYOffset = 5;
             const int labelXOffset = 40;
@@ -161,7 +159,7 @@ namespace PeltaTix
                 l.Width = ScaleForm.ScaleWidth(40);
                 l.TextAlign = ContentAlignment.MiddleCenter;
                 l.Location = ScaleForm.ScalePoint(offset + labelXOffset * channel, 22);
-                gbFileModeStandard.Controls.Add(l);
+                gbSettings.Controls.Add(l);
 
                 // Each channel or sync output gets its own group box holding one radio button per
                 // trigger. Radio buttons in one container exclude each other, so an output can be
@@ -170,7 +168,7 @@ namespace PeltaTix
                 gb.Width = ScaleForm.ScaleWidth(30);
                 gb.Height = ScaleForm.ScaleHeight(10 + (labelHight + labelYOffset) * 8);
                 gb.Location = ScaleForm.ScalePoint(offset + labelXOffset * channel, 40);
-                gbFileModeStandard.Controls.Add(gb);
+                gbSettings.Controls.Add(gb);
 
                 for (var trigger = 0; trigger < 8; trigger++)
                 {
@@ -193,7 +191,7 @@ namespace PeltaTix
             l.Width = ScaleForm.ScaleWidth(50);
             l.TextAlign = ContentAlignment.MiddleCenter;
             l.Location = ScaleForm.ScalePoint(repeatXPos, 22);
-            gbFileModeStandard.Controls.Add(l);
+            gbSettings.Controls.Add(l);
 
             // Create group boxes and labels for channels 1 to 8
             for (var channel = 0; channel < 8; channel++)
@@ -219,7 +217,7 @@ namespace PeltaTix
                 l.Text = "Trigger" + (trigger + 1).ToString();
                 l.Width = ScaleForm.ScaleWidth(60);
                 l.Location = ScaleForm.ScalePoint(10, 54 + (labelHight + labelYOffset) * trigger);
-                gbFileModeStandard.Controls.Add(l);
+                gbSettings.Controls.Add(l);
 
                 // TextBox for repeat settings
                 tbRepeat[trigger] = new TextBox();
@@ -227,7 +225,7 @@ namespace PeltaTix
                 tbRepeat[trigger].Width = ScaleForm.ScaleWidth(45);
                 tbRepeat[trigger].Location = ScaleForm.ScalePoint(repeatXPos + 3, 51 + (labelHight + labelYOffset) * trigger);
                 tbRepeat[trigger].Visible = trigger < Form1.UserSettings.TriggerInputs;
-                gbFileModeStandard.Controls.Add(tbRepeat[trigger]);
+                gbSettings.Controls.Add(tbRepeat[trigger]);
 
                 // Checking a later trigger clears an earlier one in the same column. If the stored
                 // map gives an output to several triggers, only the highest such trigger stays
@@ -248,8 +246,6 @@ namespace PeltaTix
 
         private void FileModeMultiFile()
         {
-            var gbSettings3 = gbSettings;
-
             const int labelHight = 23;
             const int labelYOffset = 5;
 
@@ -260,7 +256,7 @@ namespace PeltaTix
                 l.Text = "Trigger" + (trigger + 1).ToString() + ":";
                 l.Width = ScaleForm.ScaleWidth(50);
                 l.Location = ScaleForm.ScalePoint(10, 44 + (labelHight + labelYOffset) * trigger);
-                gbSettings3.Controls.Add(l);
+                gbSettings.Controls.Add(l);
 
                 // Create TextBox for displaying the file path
                 tbMultiFileFile[trigger] = new TextBox();
@@ -269,7 +265,7 @@ namespace PeltaTix
                 tbMultiFileFile[trigger].Location = ScaleForm.ScalePoint(73, 41 + (labelHight + labelYOffset) * trigger);
                 tbMultiFileFile[trigger].Text = Form1.UserSettings.MultiFileFilename[trigger];
                 tbMultiFileFile[trigger].Visible = trigger < Form1.UserSettings.TriggerInputs;
-                gbSettings3.Controls.Add(tbMultiFileFile[trigger]);
+                gbSettings.Controls.Add(tbMultiFileFile[trigger]);
 
                 // Create Browse Button for each TextBox
                 var btnBrowse = new Button();
@@ -279,7 +275,7 @@ namespace PeltaTix
                 btnBrowse.Tag = tbMultiFileFile[trigger]; // Associate Button with TextBox
                 btnBrowse.Click += MultiFileFileselect_Click; // Attach the event handler
                 btnBrowse.Visible = trigger < Form1.UserSettings.TriggerInputs;
-                gbSettings3.Controls.Add(btnBrowse);
+                gbSettings.Controls.Add(btnBrowse);
             }
         }
 
@@ -306,8 +302,6 @@ namespace PeltaTix
 
         private void ExtendedFileModeMultiFile()
         {
-            var gbSettings2 = gbSettings;
-
             olvExtended.ShowGroups = false;
             olvExtended.GridLines = true;
             // Single-click editing applies only to the Filename column; Pattern and line number
@@ -382,8 +376,8 @@ namespace PeltaTix
             // Needed after AllColumns is changed, otherwise the new columns are not shown.
             olvExtended.RebuildColumns();
 
-            olvExtended.Width = gbSettings2.Width - 30;
-            olvExtended.Height = gbSettings2.Height - 60;
+            olvExtended.Width = gbSettings.Width - 30;
+            olvExtended.Height = gbSettings.Height - 60;
             olvExtended.Location = ScaleForm.ScalePoint(10, 20);
             olvExtended.ButtonClick += (sender, e) =>
             {
@@ -404,14 +398,14 @@ namespace PeltaTix
                 olvExtended.RefreshObject(e.Model);
             };
 
-            gbSettings2.Controls.Add(olvExtended);
+            gbSettings.Controls.Add(olvExtended);
 
             var cbShowAllPatterns = new CheckBox();
             cbShowAllPatterns.Width = ScaleForm.ScaleWidth(150);
             cbShowAllPatterns.Text = "Show all Patterns";
-            cbShowAllPatterns.Location = ScaleForm.ScalePoint(10, gbSettings2.Height - 30);
+            cbShowAllPatterns.Location = ScaleForm.ScalePoint(10, gbSettings.Height - 30);
             cbShowAllPatterns.CheckStateChanged += CbShowAllPatterns_CheckStateChanged;
-            gbSettings2.Controls.Add(cbShowAllPatterns);
+            gbSettings.Controls.Add(cbShowAllPatterns);
 
             // Row index equals Pattern. btnOK_Click, btnLoad_Click and btnSave_Click all address
             // emfRows[pattern] directly.

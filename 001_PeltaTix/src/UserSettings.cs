@@ -63,10 +63,10 @@ namespace PeltaTix
                                                CurrentResoltionInNanoAmpere;
 
         public int VoltageRangeInMicroVolt = DefaultVoltageRangeInMicroVolt;
-        public decimal VoltageResoltionInMicroVolt = 1000;
+        public decimal VoltageResoltionInMicroVolt = DefaultVoltageResolutionInMicroVolt;
 
         public int CurrentRangeInNanoAmpere = DefaultCurrentRangeInNanoAmpere;
-        public decimal CurrentResoltionInNanoAmpere = 0.2m;
+        public decimal CurrentResoltionInNanoAmpere = DefaultCurrentResolutionInNanoAmpere;
 
         public int TimeResolutionInNanoSeconds = DefaultTimeResolutiuonInNanoSeconds;
 
@@ -122,7 +122,6 @@ namespace PeltaTix
         {
             // Serialize this object
             Directory.CreateDirectory(Filepath);
-            var serializer = new JsonSerializer();
 
             // CreateText truncates an existing file, so every save fully replaces the previous
             // one.
@@ -170,10 +169,10 @@ namespace PeltaTix
             // Per-channel capabilities are read from channel 0 only and applied to all channels.
             OutputIsUnipolar = stgDevice.GetOutputIsUnipolar(0);
 
-            VoltageRangeInMicroVolt = (int)stgDevice.GetVoltageRangeInMicroVolt(0);
-            VoltageResoltionInMicroVolt = (decimal)stgDevice.GetVoltageResolutionInMicroVolt(0);
+            VoltageRangeInMicroVolt = stgDevice.GetVoltageRangeInMicroVolt(0);
+            VoltageResoltionInMicroVolt = stgDevice.GetVoltageResolutionInMicroVolt(0);
 
-            CurrentRangeInNanoAmpere = (int)stgDevice.GetCurrentRangeInNanoAmp(0);
+            CurrentRangeInNanoAmpere = stgDevice.GetCurrentRangeInNanoAmp(0);
             // The device reports picoamperes, but the setting is in nanoamperes. For example, 200
             // pA / 1000 = 0.2 nA.
             CurrentResoltionInNanoAmpere = (decimal)stgDevice.GetCurrentResolutionInPicoAmp(0) / 1000m;
