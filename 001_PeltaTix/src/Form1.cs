@@ -685,13 +685,13 @@ namespace PeltaTix
                     StgInfo.Exponent exponent = stmFileData.OutputMode == OutputModeEnum.CurrentMode
                         ? StgInfo.Exponent.Nano
                         : StgInfo.Exponent.Micro;
-                    string channelRange = StgInfo.FormatAmplitude(
+                    string minAmplitude = StgInfo.FormatAmplitude(
                         channelSyncoutData.MinChannelAmplitude, exponent, stmFileData.OutputMode, "+#.##;-#.##;0");
-                    string channelCurrent = StgInfo.FormatAmplitude(
+                    string maxAmplitude = StgInfo.FormatAmplitude(
                         channelSyncoutData.MaxChannelAmplitude, exponent, stmFileData.OutputMode, "+#.##;-#.##;0");
 
-                    e.Graphics.DrawString(channelRange, subFont, textBrush, new Point(offsetX, textOffsetY + fontHeight + subFontHeight));
-                    e.Graphics.DrawString(channelCurrent, subFont, textBrush, new Point(offsetX, textOffsetY + fontHeight + 2 * subFontHeight));
+                    e.Graphics.DrawString(minAmplitude, subFont, textBrush, new Point(offsetX, textOffsetY + fontHeight + subFontHeight));
+                    e.Graphics.DrawString(maxAmplitude, subFont, textBrush, new Point(offsetX, textOffsetY + fontHeight + 2 * subFontHeight));
                 }
             }
 

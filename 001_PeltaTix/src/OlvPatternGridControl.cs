@@ -133,16 +133,16 @@ namespace PeltaTix
             {
                 // A copy made per iteration, so each lambda keeps its own phase index and does not
                 // share the loop variable.
-                int columnIndex = i;
+                int phaseIndex = i;
                 OLVColumn amplitudeValueColumn = new();
                 OLVColumn amplitudeUnitColumn = new();
                 OLVColumn durationValueColumn = new();
                 OLVColumn durationUnitColumn = new();
                 OLVColumn seperator = new();
 
-                amplitudeValueColumn.Name = "AmplitudeValue" + columnIndex.ToString();
+                amplitudeValueColumn.Name = "AmplitudeValue" + phaseIndex.ToString();
                 // FormatCell reads the phase index from Tag and throws if it is missing.
-                amplitudeValueColumn.Tag = columnIndex;
+                amplitudeValueColumn.Tag = phaseIndex;
                 amplitudeValueColumn.AspectGetter = (rowObject) =>
                 {
                     var patternRow = (PatternRow)rowObject;
@@ -153,9 +153,9 @@ namespace PeltaTix
                     // On a sync output the amplitude holds an off/on state, shown as
                     // DigoutOffOnEnum from the integer part of the value.
                     if (patternRow.ChannelOrSyncoutData.ChannelType == ChannelTypeEnum.Channel)
-                        return patternRow.Amplitude[columnIndex];
+                        return patternRow.Amplitude[phaseIndex];
                     else
-                        return (DigoutOffOnEnum)(int)patternRow.Amplitude[columnIndex];
+                        return (DigoutOffOnEnum)(int)patternRow.Amplitude[phaseIndex];
                 };
                 amplitudeValueColumn.AspectPutter = (rowObject, value) =>
                 {
@@ -165,10 +165,10 @@ namespace PeltaTix
                         // stores 0. The value is rounded to one decimal with decimal.Round's
                         // default to-even rule, so "1,25" is stored as 1.2 and "1,35" as 1.4.
                         Decimal.TryParse(((string)value!).Replace(",", "."), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out decimal d);
-                        ((PatternRow)rowObject).Amplitude[columnIndex] = decimal.Round(d, 1);
+                        ((PatternRow)rowObject).Amplitude[phaseIndex] = decimal.Round(d, 1);
                     }
                     else
-                        ((PatternRow)rowObject).Amplitude[columnIndex] = (int)value!;
+                        ((PatternRow)rowObject).Amplitude[phaseIndex] = (int)value!;
                 };
                 amplitudeValueColumn.Text = "value";
                 amplitudeValueColumn.Width = ScaleForm.ScaleWidth(50);
@@ -178,16 +178,16 @@ namespace PeltaTix
 
                 // No getter or putter is set here. UpdateAmplitudeUnitColumnGetter supplies them
                 // for the current output mode, and the column has no value until it is called.
-                amplitudeUnitColumn.Name = "AmplitudeUnit" + columnIndex.ToString();
-                amplitudeUnitColumn.Tag = columnIndex;
+                amplitudeUnitColumn.Name = "AmplitudeUnit" + phaseIndex.ToString();
+                amplitudeUnitColumn.Tag = phaseIndex;
                 amplitudeUnitColumn.AspectToStringConverter = GetEnumName;
                 amplitudeUnitColumn.Text = "";
                 amplitudeUnitColumn.Width = ScaleForm.ScaleWidth(44);
                 amplitudeUnitColumn.IsEditable = true;
 
-                durationValueColumn.Name = "DurationValue" + columnIndex.ToString();
-                durationValueColumn.Tag = columnIndex;
-                durationValueColumn.AspectGetter = (rowObject) => { if (!IsCellDisabled(olvStgPattern.Tag as ChannelOrSyncoutData, (PatternRow)rowObject, durationValueColumn.Name)) return ((PatternRow)rowObject).Duration[columnIndex]; else return null; };
+                durationValueColumn.Name = "DurationValue" + phaseIndex.ToString();
+                durationValueColumn.Tag = phaseIndex;
+                durationValueColumn.AspectGetter = (rowObject) => { if (!IsCellDisabled(olvStgPattern.Tag as ChannelOrSyncoutData, (PatternRow)rowObject, durationValueColumn.Name)) return ((PatternRow)rowObject).Duration[phaseIndex]; else return null; };
                 durationValueColumn.AspectToStringConverter = value =>
                 {
                     if (value == null)
@@ -198,7 +198,7 @@ namespace PeltaTix
                 durationValueColumn.AspectPutter = (rowObject, value) =>
                 {
                     Decimal.TryParse(((string)value!).Replace(",", "."), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out decimal d);
-                    ((PatternRow)rowObject).Duration[columnIndex] = decimal.Round(d, 1);
+                    ((PatternRow)rowObject).Duration[phaseIndex] = decimal.Round(d, 1);
                 };
                 durationValueColumn.Text = "time";
                 durationValueColumn.Width = ScaleForm.ScaleWidth(50);
@@ -206,10 +206,10 @@ namespace PeltaTix
                 durationValueColumn.AutoCompleteEditor = false;
                 durationValueColumn.TextAlign = HorizontalAlignment.Right;
 
-                durationUnitColumn.Name = "DurationUnit" + columnIndex.ToString();
-                durationUnitColumn.Tag = columnIndex;
-                durationUnitColumn.AspectGetter = (rowObject) => { if (!IsCellDisabled(olvStgPattern.Tag as ChannelOrSyncoutData, (PatternRow)rowObject, durationUnitColumn.Name)) return ((PatternRow)rowObject).DurationUnit[columnIndex]; else return null; };
-                durationUnitColumn.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).DurationUnit[columnIndex] = (DurationUnitEnum)value!;
+                durationUnitColumn.Name = "DurationUnit" + phaseIndex.ToString();
+                durationUnitColumn.Tag = phaseIndex;
+                durationUnitColumn.AspectGetter = (rowObject) => { if (!IsCellDisabled(olvStgPattern.Tag as ChannelOrSyncoutData, (PatternRow)rowObject, durationUnitColumn.Name)) return ((PatternRow)rowObject).DurationUnit[phaseIndex]; else return null; };
+                durationUnitColumn.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).DurationUnit[phaseIndex] = (DurationUnitEnum)value!;
                 durationUnitColumn.AspectToStringConverter = GetEnumName;
                 durationUnitColumn.Text = "";
                 durationUnitColumn.Width = ScaleForm.ScaleWidth(40);
@@ -340,11 +340,11 @@ namespace PeltaTix
             {
                 if (column.Name != null && column.Name.StartsWith("AmplitudeUnit"))
                 {
-                    int columnIndex;
+                    int phaseIndex;
 
                     // The phase index is the last character of the name, so "AmplitudeUnit2" gives
                     // 2. This holds only for single-digit indices.
-                    int.TryParse(column.Name[^1..], out columnIndex);
+                    int.TryParse(column.Name[^1..], out phaseIndex);
 
                     if (outputMode == OutputModeEnum.CurrentMode)
                     {
@@ -355,12 +355,12 @@ namespace PeltaTix
                                 if ((olvStgPattern.Tag as ChannelOrSyncoutData)!.ChannelType != ChannelTypeEnum.Channel)
                                     return null;
 
-                                return (AmplitudeCurrentUnitEnum)((PatternRow)rowObject).AmplitudeUnit[columnIndex];
+                                return (AmplitudeCurrentUnitEnum)((PatternRow)rowObject).AmplitudeUnit[phaseIndex];
                             }
                             return null;
                         };
                         // Stores the chosen enum as its integer value.
-                        column.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).AmplitudeUnit[columnIndex] = (int)value!;
+                        column.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).AmplitudeUnit[phaseIndex] = (int)value!;
                     }
                     if (outputMode == OutputModeEnum.VoltageMode)
                     {
@@ -371,11 +371,11 @@ namespace PeltaTix
                                 if ((olvStgPattern.Tag as ChannelOrSyncoutData)!.ChannelType != ChannelTypeEnum.Channel)
                                     return null;
 
-                                return (AmplitudeVoltageUnitEnum)((PatternRow)rowObject).AmplitudeUnit[columnIndex];
+                                return (AmplitudeVoltageUnitEnum)((PatternRow)rowObject).AmplitudeUnit[phaseIndex];
                             }
                             return null;
                         };
-                        column.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).AmplitudeUnit[columnIndex] = (int)value!;
+                        column.AspectPutter = (rowObject, value) => ((PatternRow)rowObject).AmplitudeUnit[phaseIndex] = (int)value!;
                     }
                 }
             }

@@ -45,10 +45,10 @@ namespace PeltaTix
         private string FormatText(bool outputIsUnipolar, decimal range, decimal resolution, Exponent exponent, OutputModeEnum unit)
         {
             // Uses the same index order as units.
-            string empty = new string[] { "Current", "Voltage" }[(int)unit];
+            string quantity = new string[] { "Current", "Voltage" }[(int)unit];
 
             if (range == 0)
-                return "no " + empty + " Output";
+                return "no " + quantity + " Output";
 
             return (outputIsUnipolar ? "+" : "±") + FormatAmplitude(range, exponent, unit, "#.###") +
                 " (" + FormatAmplitude(resolution, exponent, unit, "#.###") + " Resolution)";

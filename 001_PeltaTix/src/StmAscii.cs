@@ -260,14 +260,14 @@ namespace PeltaTix
             if (param.Length < 2)
                 return 0;
 
-            int mask;
-            switch (mask = Array.IndexOf(parameters, param[0]))
+            int parameterIndex;
+            switch (parameterIndex = Array.IndexOf(parameters, param[0]))
             {
                 case 0 :    // channels    
                     // A failed parse leaves the value 0, and the parameter still counts as found.
                     int.TryParse(param[1], out var channels);
                     importSettings.NumChannels = channels;
-                    return 1 << mask;
+                    return 1 << parameterIndex;
 
                 case 1:     // output mode
                     foreach (OutputModeEnum outputMode in Enum.GetValues(typeof(OutputModeEnum)))
@@ -276,7 +276,7 @@ namespace PeltaTix
                         if (outputMode.ToString().StartsWith(param[1].Trim(), StringComparison.InvariantCultureIgnoreCase))
                         {
                             importSettings.OutputMode = outputMode;
-                            return 1 << mask;
+                            return 1 << parameterIndex;
                         }
                     }
                     break;
@@ -284,7 +284,7 @@ namespace PeltaTix
                 case 2: // format id
                     int.TryParse(param[1], out var format);
                     importSettings.DataFormat = format - 1;
-                    return 1 << mask;
+                    return 1 << parameterIndex;
             }
 
             return 0;
@@ -347,8 +347,8 @@ namespace PeltaTix
 
         private bool ParseDataRow(string row, bool checkLength)
         {
-            var token = row.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            return importSettings.AddDataFileLine(lineNumber, token, checkLength, out error);
+            var tokens = row.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            return importSettings.AddDataFileLine(lineNumber, tokens, checkLength, out error);
         }
 
         private string NextNonCommentLine(StreamReader sr)

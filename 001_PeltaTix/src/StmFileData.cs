@@ -183,11 +183,11 @@ namespace PeltaTix
 
         public bool GenerateAutoSync(int syncOut)
         {
-            var allSynced = false;
+            var rowsChanged = false;
 
             var width = FirstNonZeroAmplitudeInChannels();
             for (var i = 0; i < Form1.UserSettings.AnalogChannels; i++)
-                allSynced |= ChannelData[i].AutoSyncEntry(IsAutoSyncEnabled(), AutoSyncPreTime - width);
+                rowsChanged |= ChannelData[i].AutoSyncEntry(IsAutoSyncEnabled(), AutoSyncPreTime - width);
 
             var prePostList = new List<(long, long)>();
             var somethingHasBeenSynced = false;
@@ -212,7 +212,7 @@ namespace PeltaTix
             }
 
             if (!somethingHasBeenSynced)
-                return allSynced;
+                return rowsChanged;
 
             // Tuples sort by start time, which the merge below requires.
             prePostList.Sort();
@@ -256,7 +256,7 @@ namespace PeltaTix
             }
             SyncoutData[syncOut].UpdateChannelInfo();
             
-            return allSynced;
+            return rowsChanged;
         }
 
         public void UpdateReference()
