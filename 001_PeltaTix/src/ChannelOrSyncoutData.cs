@@ -89,7 +89,7 @@ namespace PeltaTix
         }
 
         /// <summary>
-        /// Rows made from the AutoSync pre row and repeats don't count.
+        /// The AutoSync pre row and empty rows don't count.
         /// </summary>
         public bool HasData()
         {

@@ -152,6 +152,7 @@ namespace PeltaTix
             // the column loops, because CreateLabelAndGroupBox assigns a new Label to l.
             var l = new Label();
 
+            // Local function to create a label and its parent group box
             GroupBox CreateLabelAndGroupBox(string name, int channel, int offset, RadioButton[,] radioButtons)
             {
                 l = new Label();
@@ -183,8 +184,6 @@ namespace PeltaTix
 
                 return gb;
             }
-
-            // Local function to create a label and its parent group box
 
             // Add header label "Repeat"
             l.Text = "Repeat";
@@ -312,7 +311,7 @@ namespace PeltaTix
             olvExtended.UseFiltering = true;
             olvExtended.AllColumns.Clear();
 
-            // "LineNo"
+            // "LineNumber"
             var line = new OLVColumn();
             line.Name = "LineNumber";
             // The unnamed first column shows the same Pattern value in decimal, next to its binary
@@ -426,8 +425,7 @@ namespace PeltaTix
             olvExtended.ModelFilter = new ModelFilter(x =>
             {
                 var emfRow = (EmfRow)x;
-                // The checkbox state is read each time the filter runs rather than captured once,
-                // so one filter object covers both settings.
+                // The checkbox state is read each time the filter runs.
                 var cbAllLines = (CheckBox)sender;
 
                 // Pattern 0 and the eight single-bit patterns (1, 2, 4 … 128) are always listed;
