@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 
 using Branelor.Usb;
 
-//********************* Start of namespace JalroVo ********************************
 namespace Branelor.UsbUpdateNetDll
 {
     public class FirmwareCodeEntry
@@ -28,7 +27,7 @@ namespace Branelor.UsbUpdateNetDll
         /// <summary>
         /// Starts at uint.MaxValue (4294967295) until a status is assigned.
         /// </summary>
-        public uint versionstatus = unchecked((uint)(-1));
+        public uint versionstatus = uint.MaxValue;
         public Boolean filevalid = false;
         public Boolean updateneeded = false;
         public Boolean overwrite_updateneeded = false;
