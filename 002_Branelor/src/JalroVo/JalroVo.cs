@@ -299,21 +299,21 @@ namespace JalroVo
             CBranelorUsbNet device = updateHandler.GetDevice();
             // The list entry is taken while still connected, because Connect uses it to find the
             // same device again after the disconnect.
-            CBranelorUsbListEntryNet entry2 = device.GetUsbListEntry();
+            CBranelorUsbListEntryNet listEntry = device.GetUsbListEntry();
             // This sets inupdate in the handler, so the arrival and removal callbacks ignore the
             // device dropping off and reappearing while it is flashed. It is reset at the end of
             // this method.
             updateHandler.PrepareUpdateHandler(true);
             runningupdate = true;
             device.Disconnect();
-            factory.UpdateFirmware(Path.Combine(updateHandler.GetPath(), entry.filename), entry2, entry.destinationcode, new OnUpdateFirmwareStatusChange(OnMyUpdateFirmwareStatusChange), new OnUpdateFirmwareProgress(OnMyUpdateFirmwareProgress), false);
-            uint num = device.Connect(entry2);
-            int numTry = 0;
+            factory.UpdateFirmware(Path.Combine(updateHandler.GetPath(), entry.filename), listEntry, entry.destinationcode, OnMyUpdateFirmwareStatusChange, OnMyUpdateFirmwareProgress, false);
+            uint ret = device.Connect(listEntry);
+            int trycount = 0;
             // Each failed Connect asks the user to power-cycle and then retries. If the first
             // attempt and three prompted retries all fail, the application is told to exit.
-            while (num != 0)
+            while (ret != 0)
             {
-                if (numTry == 3)
+                if (trycount == 3)
                 {
                     MessageBox.Show("Upgrade Failed: Terminating the Application!", "Upgrade Failed",
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -324,8 +324,8 @@ namespace JalroVo
                 MessageBox.Show("Please Power-cycle the device and wait until the device has rebooted", "Power-cycle",
                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 device.Disconnect();
-                num = device.Connect(entry2);
-                numTry++;
+                ret = device.Connect(listEntry);
+                trycount++;
             }
             runningupdate = false;
             updateHandler.PrepareUpdateHandler(false);

@@ -50,7 +50,7 @@ namespace Branelor.UsbUpdateNetDll
         public CheckForFirmwareUpdate(CBranelorUsbNet device)
         {
             this.device = device;
-            this.usblist = new CBranelorUsbListNet(new OnDeviceArrivalRemoval(OnArrival), new OnDeviceArrivalRemoval(OnRemoval));
+            this.usblist = new CBranelorUsbListNet(OnArrival, OnRemoval);
         }
 
         public void Dispose()
