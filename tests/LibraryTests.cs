@@ -7,8 +7,8 @@ using static PeltaTix.Tests.TestSupport;
 namespace PeltaTix.Tests
 {
     /// <summary>
-    /// The firmware-update library: U1 CheckForFirmwareUpdate with its UpdateDialog, U2 the W2100
-    /// headstage dialog, U3 IniFileHandler, then the rules they rest on.
+    /// The firmware-update library: CheckForFirmwareUpdate with its UpdateDialog, the W2100
+    /// headstage dialog, IniFileHandler, then the rules they rest on.
     /// </summary>
     public class LibraryTests
     {

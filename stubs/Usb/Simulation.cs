@@ -499,7 +499,7 @@ namespace Branelor.Usb
 
         internal override Dictionary<CFirmwareDestinationNet, uint> FlashTarget(CFirmwareDestinationNet destination, out string error)
         {
-            if ((int)destination < 64)
+            if (destination < CFirmwareDestinationNet.FIRM_HS_DEFAULT_WRITE)
             {
                 return base.FlashTarget(destination, out error);
             }

@@ -160,9 +160,9 @@ namespace Branelor.Usb
 
     public class StgStatusNet
     {
-        internal StgStatusNet(Stg200xTriggerStatusEnumNet[] tiggerStatus, Stg5OvercurrentStatusEnumNet overcurrentStatus)
+        internal StgStatusNet(Stg200xTriggerStatusEnumNet[] triggerStatus, Stg5OvercurrentStatusEnumNet overcurrentStatus)
         {
-            TiggerStatus = tiggerStatus;
+            TiggerStatus = triggerStatus;
             OvercurrentStatus = overcurrentStatus;
         }
 
