@@ -12,10 +12,13 @@ namespace PeltaTix.Tests
     {
         public static readonly string Home = Path.Combine(Path.GetTempPath(), "peltatix-tests-" + Guid.NewGuid().ToString("N"));
 
-        static TestSupport()
+        /// <summary>
+        /// Points the settings at the tests' own folder. UserSettings takes its folder once, from
+        /// LocalApplicationData, which under Mono follows XDG_DATA_HOME; Mono may set that class up
+        /// as soon as it compiles a test, so each test class calls this from its constructor.
+        /// </summary>
+        public static void UseOwnSettingsFolder()
         {
-            // UserSettings takes its folder once, from LocalApplicationData; under Mono that
-            // follows XDG_DATA_HOME.
             Directory.CreateDirectory(Home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
             Environment.SetEnvironmentVariable("HOME", Home);
