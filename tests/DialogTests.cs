@@ -10,8 +10,6 @@ namespace PeltaTix.Tests
     /// </summary>
     public class DialogTests
     {
-        public DialogTests() => UseOwnSettingsFolder();
-
         private static StmFileData Data(Form1 form) => Get<StmFileData>(form, "stmFileData");
 
         private static ObjectListView Grid(Form1 form) =>

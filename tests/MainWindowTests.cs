@@ -10,8 +10,6 @@ namespace PeltaTix.Tests
     /// </summary>
     public class MainWindowTests
     {
-        public MainWindowTests() => UseOwnSettingsFolder();
-
         private static string[] TabCaptions(Form1 form) =>
             Get<TabControl>(form, "tcOlvChannels").TabPages.Cast<TabPage>().Select(p => p.Text).ToArray();
 

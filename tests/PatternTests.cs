@@ -13,8 +13,6 @@ namespace PeltaTix.Tests
     {
         private const string Stg3008 = "STG 3008-FA Sim";
 
-        public PatternTests() => UseOwnSettingsFolder();
-
         private static StmFileData Data(Form1 form) => Get<StmFileData>(form, "stmFileData");
 
         private static ObjectListView Grid(Form1 form) =>

@@ -13,11 +13,12 @@ namespace PeltaTix.Tests
         public static readonly string Home = Path.Combine(Path.GetTempPath(), "peltatix-tests-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// Points the settings at the tests' own folder. UserSettings takes its folder once, from
-        /// LocalApplicationData, which under Mono follows XDG_DATA_HOME; Mono may set that class up
-        /// as soon as it compiles a test, so each test class calls this from its constructor.
+        /// Points the settings at the tests' own folder when the test assembly loads, before any
+        /// test runs. UserSettings takes its folder once, from LocalApplicationData, which under
+        /// Mono follows XDG_DATA_HOME, and Mono may set that class up as soon as it compiles a test.
         /// </summary>
-        public static void UseOwnSettingsFolder()
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void UseOwnSettingsFolder()
         {
             Directory.CreateDirectory(Home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
